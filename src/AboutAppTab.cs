@@ -87,7 +87,7 @@ namespace CashCalC_Plus
             else if (App.GoogleADEnabled)
             {
                 AdBanner ads_AboutAppTab = new AdBanner();
-                ads_AboutAppTab.Size = AdBanner.Sizes.SmartBanner;
+                ads_AboutAppTab.Size = AdBanner.Sizes.SmartBannerPortrait;
                 stack_AboutAppTab.Children.Add(ads_AboutAppTab);
             }
 

@@ -72,7 +72,7 @@ namespace CashCalC_Plus
             else if (App.GoogleADEnabled)
             {
                 AdBanner ads_AboutInfoTab = new AdBanner();
-                ads_AboutInfoTab.Size = AdBanner.Sizes.SmartBanner;
+                ads_AboutInfoTab.Size = AdBanner.Sizes.SmartBannerPortrait;
                 stack_AboutInfoTab.Children.Add(ads_AboutInfoTab);
             }
 

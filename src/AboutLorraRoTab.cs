@@ -86,7 +86,7 @@ namespace CashCalC_Plus
             else if (App.GoogleADEnabled)
             {
                 AdBanner ads_AboutLorraRoTab = new AdBanner();
-                ads_AboutLorraRoTab.Size = AdBanner.Sizes.SmartBanner;
+                ads_AboutLorraRoTab.Size = AdBanner.Sizes.SmartBannerPortrait;
                 stack_AboutLorraRoTab.Children.Add(ads_AboutLorraRoTab);
             }
 

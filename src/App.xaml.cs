@@ -32,6 +32,25 @@ namespace CashCalC_Plus
                            GoogleADEnabled = false;
         #endregion
 
+        #region Texts and bindings of the saved-tallies drawer
+        public static string ContentPageSavedList = "Saved Tallies",
+                             ContentPageSavedListButtonText = "Open Today's Total",
+                             CurrentDenoHeading = "Total Cash Balance",
+                             EmptySavedList = "Your saved tallies, newest first",
+                             Saved_On = "Saved on ",
+                             lClickToOpen = "Tap to open",
+                             ItemSourceTitle = "Title",
+                             ItemSourceAmt = "Amount",
+                             ItemSourceSaveDate = "SavedDateTime",
+                             lButtonTextOK = "OK",
+                             sClearListOverflow = "Overflow",
+                             msgListsCannotBeOpenedDueToOverflow = "Today's tallies cannot be added together: a denomination's count would pass 9999.",
+                             language = "en";
+        #endregion
+
+        // Screen height, set by the platform.
+        public static double dh;
+
         private static bool IsAlternateServerIsActive = false;
 
         public App()

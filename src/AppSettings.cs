@@ -130,11 +130,10 @@ namespace CashCalC_Plus
                 s = s.Substring(commaIndex + 1);
             }
 
-            // The text after the last "|" is kept as it is, without removing "$", so a trailing
-            // "$20" reaches Convert.ToInt32 unchanged.
+            // The text after the last "|" has its "$" removed too, so a trailing "$20" gives 20.
             if (s.Length > 0)
             {
-                lst.Add(s);
+                lst.Add(s.Replace("$", ""));
             }
 
             int rowCount = lst.Count;

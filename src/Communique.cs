@@ -53,7 +53,7 @@ namespace CashCalC_Plus
 			{
 				var ab = new AdBanner()
 				{
-					Size = AdBanner.Sizes.Banner,
+					Size = AdBanner.Sizes.Standardbanner,
 					VerticalOptions = LayoutOptions.End
 				};
 				layout.Children.Add(ab);

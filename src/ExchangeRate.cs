@@ -253,7 +253,7 @@ namespace CashCalC_Plus
             }
             else if (App.GoogleADEnabled)
             {
-                var banner = new AdBanner { Size = AdBanner.Sizes.Banner };
+                var banner = new AdBanner { Size = AdBanner.Sizes.Standardbanner };
                 mainstack.Children.Add(banner);
             }
             mainstack.Children.Add(
@@ -273,7 +273,7 @@ namespace CashCalC_Plus
             // ads are on, so with LorraRo off the page shows two Google banners.
             if (App.GoogleADEnabled)
             {
-                var banner = new AdBanner { Size = AdBanner.Sizes.Banner, VerticalOptions = LayoutOptions.EndAndExpand };
+                var banner = new AdBanner { Size = AdBanner.Sizes.Standardbanner, VerticalOptions = LayoutOptions.EndAndExpand };
                 fstack.Children.Add(banner);
             }
 

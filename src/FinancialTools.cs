@@ -9,28 +9,25 @@ namespace CashCalC_Plus
         }
 
         /// <summary>
-        /// The amount is cut into two-digit groups from the right: paisa, thousands, lakhs,
-        /// millions, crores, then billions. Example: 123456 gives paisa 56, thousands 34, lakhs 12
-        /// and zero for the rest. Only the lowest two digits of what is left after five divisions
-        /// are used for billions.
+        /// The amount is cut from the right into the last three digits (hundreds, tens, units), then
+        /// two-digit groups: thousands, lakhs, crores, then billions. Example: 123456 gives 456,
+        /// thousands 23, lakhs 1 and zero for the rest. Only the lowest two digits of what is left
+        /// after four divisions are used for billions.
         /// </summary>
         public static string GetAmountinWords(long amount)
         {
             long num = amount;
-            // Each group is in the range 0..99 for non-negative input.
-            int paisa, thousands, lakhs, millions, crores, last_2_digits_from_left_side;
+            // The last group is in the range 0..999, each other group in 0..99, for non-negative input.
+            int paisa, thousands, lakhs, crores, last_2_digits_from_left_side;
             string str = "", str1 = "";
 
-            paisa = (int)(num % 100);
-            num = (long)Math.Floor((double)num / 100);
+            paisa = (int)(num % 1000);
+            num = (long)Math.Floor((double)num / 1000);
 
             thousands = (int)(num % 100);
             num = (long)Math.Floor((double)(num / 100));
 
             lakhs = (int)(num % 100);
-            num = (long)Math.Floor((double)(num / 100));
-
-            millions = (int)(num % 100);
             num = (long)Math.Floor((double)(num / 100));
 
             crores = (int)(num % 100);
@@ -41,7 +38,7 @@ namespace CashCalC_Plus
             //Billions
             str1 = GetWords(last_2_digits_from_left_side);
             // GetWords only knows 1..20 and the tens, so it returns "" for values like 45. Such a
-            // value is split below into 40 and 5, giving "FOURTY FIVE".
+            // value is split below into 40 and 5, giving "FORTY FIVE".
             if (str1 != "")
             {
                 // A group value above 1 takes the plural unit name.
@@ -78,25 +75,6 @@ namespace CashCalC_Plus
                     num = crores % 10;
                     crores = crores - (int)num;
                     str = str + GetWords(crores) + " " + GetWords((int)num) + " CRORES ";
-                }
-            }
-
-            //Millions
-            str1 = GetWords(millions);
-            if (str1 != "")
-            {
-                if (millions > 1)
-                    str = str + str1 + " MILLIONS ";
-                else
-                    str = str + str1 + " MILLION ";
-            }
-            else
-            {
-                if (millions > 9)
-                {
-                    num = millions % 10;
-                    millions = millions - (int)num;
-                    str = str + GetWords(millions) + " " + GetWords((int)num) + " MILLIONS ";
                 }
             }
 
@@ -138,10 +116,10 @@ namespace CashCalC_Plus
             }
 
             //Hundreds
-            num = (long)Math.Floor((double)(paisa / 10));
-            // The paisa group is split into a tens digit, spoken with HUNDRED, and a units digit.
-            // For 56 this gives "FIVE HUNDRED SIX".
-            paisa %= 10;
+            num = (long)Math.Floor((double)(paisa / 100));
+            // The last group is split into a hundreds digit, spoken with HUNDRED, and the last two
+            // digits. For 456 this gives "FOUR HUNDRED FIFTY SIX".
+            paisa %= 100;
             str1 = GetWords((int)num);
             if (num > 0)
                 str += str1 + " HUNDRED ";
@@ -151,7 +129,7 @@ namespace CashCalC_Plus
                 str += str1;
             else
             {
-                // After the split above, paisa is at most 9, so this branch is not reached.
+                // Composite values from 21 to 99 are split into tens and units.
                 if (paisa > 9)
                 {
                     num = paisa % 10;
@@ -196,7 +174,7 @@ namespace CashCalC_Plus
             if (number == 19) return "NINETEEN";
             if (number == 20) return "TWENTY";
             if (number == 30) return "THIRTY";
-            if (number == 40) return "FOURTY";
+            if (number == 40) return "FORTY";
             if (number == 50) return "FIFTY";
             if (number == 60) return "SIXTY";
             if (number == 70) return "SEVENTY";

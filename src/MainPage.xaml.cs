@@ -731,7 +731,7 @@ namespace CashCalC_Plus
                         if ((DateTime.Now - (DATABASE.GoogleAdsStartFrom()).ToLocalTime()).TotalHours > 24)
                         {
                             AdBanner mads = new AdBanner();
-                            mads.Size = AdBanner.Sizes.Small;
+                            mads.Size = AdBanner.Sizes.Standardbanner;
                             mads.VerticalOptions = LayoutOptions.EndAndExpand;
                             mads.Margin = new Thickness(5);
                             App.GoogleADEnabled = true;
