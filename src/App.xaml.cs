@@ -65,7 +65,7 @@ namespace CashCalC_Plus
                 // only the blocking validation page and skips all later checks.
                 if (DATABASE.GetServerComFailedTimes() > 20)
                 {
-                    MainPage = new NavigationPage(new AppValidation(true));
+                    MainPage = new NavigationPage(new AppValidation());
                     return;
                 }
             }
@@ -78,7 +78,7 @@ namespace CashCalC_Plus
                 _ = Task.Factory.StartNew(async () =>
                    {
                        await Task.Delay(500);
-                       new AppValidation();
+                       new AppValidation(true);
                    });
             }
 

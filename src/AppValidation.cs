@@ -324,6 +324,7 @@ public class AppVersionExpired : ContentPage
 			ExpiredStackLayout.Children.Add(WrongfulUserImage);
 			ExpiredStackLayout.Children.Add(new Label { HeightRequest=50});
 			ExpiredStackLayout.Children.Add(VersionAlartLabel);
+			ExpiredStackLayout.Children.Add(Instructions);
 
 			// The ad block is added only when the stored settings enable it.
 			if (DATABASE.IsAmazonAdsEnabled())

@@ -1021,7 +1021,7 @@ namespace CashCalC_Plus
                     // The first read on a new install seeds the single settings row with default
                     // note and coin lists and the 1990 expiry sentinel. That call returns
                     // TextHolder.Text, not a stored name.
-                    int count = db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000.0,500.0,200.0,100.0,50.0,20.0,10.0", CoinsDeno = "10.0,5.0,2.0,1.0", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
+                    int count = db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000|500|200|100|50|20|10", CoinsDeno = "10|5|2|1", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
                     return TextHolder.Text;
                 }
 
@@ -1067,6 +1067,12 @@ namespace CashCalC_Plus
                 }
                 db.CreateTable<AppSettings>();
                 List<AppSettings> results = db.Query<AppSettings>("SELECT * from 'AppSettings' WHERE CountryName=?", CName);
+                results = db.Query<AppSettings>(Constants.GetAppSettings);
+                if (Enumerable.Count(results) >= 1)
+                {
+                    results[0].CountryName = CName;
+                    db.Update(results[0], typeof(AppSettings));
+                }
 
             }
 			catch
@@ -1169,8 +1175,8 @@ namespace CashCalC_Plus
 		public static int SaveDeno(int[] n, int[] c)
 		{
             SQLiteConnection db = DbConnectionHolder.Connection;
-            // The lists are joined with commas in the given order. For example, {100, 50, 20}
-            // becomes "100,50,20". A null or empty array leaves the string null, which selects the
+            // The lists are joined with "|" in the given order. For example, {100, 50, 20}
+            // becomes "100|50|20". A null or empty array leaves the string null, which selects the
             // query branch below.
             string Notes = null;
             string Coins = null;
@@ -1184,7 +1190,7 @@ namespace CashCalC_Plus
 					}
 					else
 					{
-						Notes = Notes + "," + a.ToString();
+						Notes = Notes + "|" + a.ToString();
 					}
 				}
 			}
@@ -1198,7 +1204,7 @@ namespace CashCalC_Plus
 					}
 					else
 					{
-						Coins = Coins + "," + a.ToString();
+						Coins = Coins + "|" + a.ToString();
 					}
 				}
 			}
@@ -1226,6 +1232,13 @@ namespace CashCalC_Plus
                 else if (Coins != null)
                 {
                     List<AppSettings> results = db.Query<AppSettings>("SELECT * from 'AppSettings' WHERE CoinsDeno=?", Coins);
+                }
+                List<AppSettings> settings = db.Query<AppSettings>(Constants.GetAppSettings);
+                if (Enumerable.Count(settings) >= 1)
+                {
+                    settings[0].NotesDeno = Notes;
+                    settings[0].CoinsDeno = Coins;
+                    db.Update(settings[0], typeof(AppSettings));
                 }
                 // This removes every saved calculation record, not only ones linked to the
                 // denomination lists.
@@ -1354,7 +1367,7 @@ namespace CashCalC_Plus
                 List<AppSettings> results = db.Query<AppSettings>(Constants.GetAppSettings);
                 if (Enumerable.Count(results) == 0)
                 {
-                    int count = db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000.0,500.0,200.0,100.0,50.0,20.0,10.0", CoinsDeno = "10.0,5.0,2.0,1.0", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
+                    int count = db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000|500|200|100|50|20|10", CoinsDeno = "10|5|2|1", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
 					if (count != 0)
 					{
                         n = null;
@@ -1366,7 +1379,7 @@ namespace CashCalC_Plus
                 {
 					if(!string.IsNullOrEmpty(results[0].NotesDeno))
 					{
-                        // ExtractDenominations parses the stored comma-separated list into the
+                        // ExtractDenominations parses the stored "|"-separated list into the
                         // returned array.
                         n = results[0].ExtractDenominations(results[0].NotesDeno);
 					}

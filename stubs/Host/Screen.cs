@@ -161,7 +161,7 @@ namespace Host
                 case Button button:
                     return Number(button) + " (" + (string.IsNullOrEmpty(button.Text) ? button.ImageSource?.ToString().Replace("File: ", "") : button.Text) + ")";
                 case Picker picker:
-                    return Number(picker) + " <" + (picker.SelectedItem ?? picker.Title) + ">";
+                    return Number(picker) + " <" + (picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : picker.Title) + ">";
                 case Switch toggle:
                     return Number(toggle) + " {" + (toggle.IsToggled ? "on" : "off") + "}";
                 case Image image:
