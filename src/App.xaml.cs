@@ -146,13 +146,13 @@ namespace CashCalC_Plus
         }
 
         /// <summary>
-        /// Only Android returns a store name; every other platform gets an empty string.
+        /// Only Android returns a store address (the Play Store's); every other platform gets an empty string.
         /// </summary>
         public static string GetStoreURL()
         {
             if (Device.RuntimePlatform == "Android")
             {
-                return "Play Store";
+                return "https://play.google.com/store/apps";
             }
 
             if (Device.RuntimePlatform == "iOS")

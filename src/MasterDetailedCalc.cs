@@ -352,15 +352,15 @@ namespace CashCalC_Plus
                         string newDenoList = "";
                         string openedDenoList = "";
 
-                        // DenoList holds two sections split by the first '|': the part before
-                        // feeds the first totals, the part after feeds the second. Without a '|'
+                        // DenoList holds two sections split by the first ':': the part before
+                        // feeds the first totals, the part after feeds the second. Without a ':'
                         // the second section stays empty.
                         if (recordModel[j].DenoList.Length > 0)
                         {
-                            if (recordModel[j].DenoList.IndexOf("|") != -1)
+                            if (recordModel[j].DenoList.IndexOf(":") != -1)
                             {
-                                newDenoList = recordModel[j].DenoList.Substring(0, recordModel[j].DenoList.IndexOf("|"));
-                                openedDenoList = recordModel[j].DenoList.Substring(recordModel[j].DenoList.IndexOf("|") + 1);
+                                newDenoList = recordModel[j].DenoList.Substring(0, recordModel[j].DenoList.IndexOf(":"));
+                                openedDenoList = recordModel[j].DenoList.Substring(recordModel[j].DenoList.IndexOf(":") + 1);
                             }
                             else
                             {
@@ -416,8 +416,8 @@ namespace CashCalC_Plus
                     if (savelistVerflowFlag == false)
                     {
 
-                        // The totals are joined back into the stored format: dot-separated counts,
-                        // a '|', then the second section, e.g. "2.0.5|1.3".
+                        // The totals are joined back into the stored format: '|'-separated counts,
+                        // a ':', then the second section, e.g. "2|0|5:1|3".
                         string sDenoList = "";
                         int count = 0;
 
@@ -433,7 +433,7 @@ namespace CashCalC_Plus
                                 }
                                 else
                                 {
-                                    sDenoList = sDenoList + "." + value.ToString();
+                                    sDenoList = sDenoList + "|" + value.ToString();
                                 }
                                 count = count + 1;
                             }
@@ -445,20 +445,20 @@ namespace CashCalC_Plus
                             {
                                 if (count == 0)
                                 {
-                                    sDenoList = sDenoList + "|" + value.ToString();
+                                    sDenoList = sDenoList + ":" + value.ToString();
                                 }
                                 else
                                 {
-                                    sDenoList = sDenoList + "." + value.ToString();
+                                    sDenoList = sDenoList + "|" + value.ToString();
                                 }
                                 count = count + 1;
                             }
                         }
 
-                        // The merged tally is opened as a new unsaved one under the default
-                        // heading, not tied to any saved record.
+                        // The merged tally is opened under the default heading, which keeps Delete
+                        // hidden, and is not tied to any saved record.
                         App.CurrentDeno = "";
-                        App.IsOpened = false;
+                        App.IsOpened = true;
                         App.opennedTitle = App.CurrentDenoHeading;
                         App.opennedID = "";
 

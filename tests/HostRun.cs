@@ -29,16 +29,26 @@ namespace CashCalC_Plus.Tests
             ProductExpiryDate = new DateTime(1990, 1, 1), LastSerVerCommunicatedOn = DateTime.UtcNow
         };
 
-        public HostRun Seed(AppSettings row)
+        public HostRun Seed(params object[] rows)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(DbPath));
             using (var db = new SQLiteConnection(DbPath))
-            {
-                db.CreateTable<AppSettings>();
-                db.Insert(row);
-            }
+                foreach (var row in rows)
+                {
+                    db.CreateTable(row.GetType());
+                    db.Insert(row);
+                }
             return this;
         }
+
+        /// <summary>A tally saved today, in the form the calculator saves.</summary>
+        public static Denomination Tally(string id, string title, string counts, long amount) => new Denomination
+        {
+            ID = id, Title = title, DenoList = counts, Amount = amount,
+            CreatedOn = DateTime.UtcNow, LastModifiedOn = DateTime.UtcNow
+        };
+
+        public int Tallies() => Read(db => { db.CreateTable<Denomination>(); return db.Table<Denomination>().Count(); });
 
         public T Read<T>(Func<SQLiteConnection, T> read)
         {

@@ -60,7 +60,11 @@ namespace Host
             }
         }
 
-        public void Answer(bool accept) => alerts.Dequeue().SetResult(accept && Alert.Accept != null);
+        public void Answer(bool accept)
+        {
+            var alert = alerts.Dequeue();
+            alert.SetResult(accept && alert.Accept != null);
+        }
 
         public string Render()
         {
