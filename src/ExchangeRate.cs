@@ -169,10 +169,10 @@ namespace CashCalC_Plus
                         });
 
                         ClientLorraRo pclient = new ClientLorraRo();
-                        // The rate comes back as a string; "ERxChange" marks a failed call, which
-                        // gets one retry on the other server.
+                        // The rate comes back as a string; "No Connection" or "DB_ERROR" marks a
+                        // failed call, which gets one retry on the other server.
                         string rate = await pclient.GetExchangeRateAsync(currencylist[topPicker.SelectedIndex], currencylist[bottomPicker.SelectedIndex]);
-                        if (rate == "ERxChange")
+                        if (rate == "No Connection" || rate == "DB_ERROR")
                         {
                             pclient.switchServer();
                             rate = await pclient.GetExchangeRateAsync(currencylist[topPicker.SelectedIndex], currencylist[bottomPicker.SelectedIndex]);
@@ -287,10 +287,10 @@ namespace CashCalC_Plus
                 {
                     ClientLorraRo pclient = new ClientLorraRo();
                     List<string> currencies = await pclient.GetExchangeRateCurrencyList();
-                    // The service signals failure with "ERxChange" as the first item; the list is
+                    // The client signals failure with "No Connection" or "DB_ERROR" as the first item; the list is
                     // fetched once more after switching server, and the second result is used
                     // whatever it holds.
-                    if (currencies[0] == "ERxChange")
+                    if (currencies[0] == "No Connection" || currencies[0] == "DB_ERROR")
                     {
                         pclient.switchServer();
                         currencies = await pclient.GetExchangeRateCurrencyList();
@@ -399,9 +399,9 @@ namespace CashCalC_Plus
         public List<DDLStructure> GetCountries()
         {
             var cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures); ;
-            // RegionInfo is built from the culture LCID; cultures whose LCID a RegionInfo cannot
-            // be made from would throw here.
-            return cultures.Select(x => new RegionInfo(x.LCID)).Select(x =>
+            // RegionInfo is built from the culture name, since many specific cultures carry the
+            // custom LCID 4096, from which no RegionInfo can be made.
+            return cultures.Select(x => new RegionInfo(x.Name)).Select(x =>
                new DDLStructure
                {
                    ISOCurrencySymbol = x.ISOCurrencySymbol,

@@ -126,9 +126,10 @@ namespace Host
                 Render(scroll.Content, lines);
             else if (view is ContentView contentView && contentView.Content != null)
             {
+                string mark = Tappable(view) ? Number(view) + " " : "";
                 var inner = new List<string>();
                 Render(contentView.Content, inner);
-                if (Tappable(view) && inner.Count > 0) inner[0] = Number(view) + " " + inner[0];
+                if (mark != "" && inner.Count > 0) inner[0] = mark + inner[0];
                 lines.AddRange(inner);
             }
             else if (view is ListView list)
