@@ -18,8 +18,8 @@ namespace CashCalC_Plus.Tests
 
         public string DbPath => Path.Combine(Home, "Documents", Globals.Constants.DBName);
 
-        public static int AppBuild => Convert.ToInt32(typeof(App).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
-            .Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "ApplicationVersion").Value);
+        // The build the app reads through the device-info stand-in; Row() has loaded the app's assembly.
+        public static int AppBuild => Convert.ToInt32(Plugin.DeviceInfo.CrossDeviceInfo.Current.AppBuild);
 
         /// <summary>A settings row as the first run leaves it, with a recent server contact.</summary>
         public static AppSettings Row(string country = "INDIA") => new AppSettings

@@ -113,25 +113,18 @@ namespace Host
                 string line = string.Join(" ", stack.Children.Where(c => c.IsVisible).Select(Inline).Where(t => t != ""));
                 if (line != "") lines.Add(line);
             }
-            else if (view is Layout<View> layout)
+            else if (view is Layout<View> || view is ContentView)
             {
+                // A tappable container (such as the ad card's frame) is numbered on its first line.
                 string mark = Tappable(view) ? Number(view) + " " : "";
                 var inner = new List<string>();
-                foreach (var child in layout.Children)
-                    Render(child, inner);
+                foreach (var child in view is ContentView frame ? new[] { frame.Content } : ((Layout<View>)view).Children)
+                    if (child != null) Render(child, inner);
                 if (mark != "" && inner.Count > 0) inner[0] = mark + inner[0];
                 lines.AddRange(inner);
             }
             else if (view is ScrollView scroll && scroll.Content != null)
                 Render(scroll.Content, lines);
-            else if (view is ContentView contentView && contentView.Content != null)
-            {
-                string mark = Tappable(view) ? Number(view) + " " : "";
-                var inner = new List<string>();
-                Render(contentView.Content, inner);
-                if (mark != "" && inner.Count > 0) inner[0] = mark + inner[0];
-                lines.AddRange(inner);
-            }
             else if (view is ListView list)
             {
                 var cells = list.TemplatedItems.ToList();
