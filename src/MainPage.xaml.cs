@@ -756,7 +756,6 @@ namespace CashCalC_Plus
                 if (opendeno != "")
                 {
                     opensaveddenos();
-                    App.IsOpened = true;
                 }
             }
             catch { }
@@ -793,7 +792,7 @@ namespace CashCalC_Plus
         {
             base.OnDisappearing();
             //SAVING THE DATA WHILE APP IS DISAPPEARING
-            App.CurrentDeno = GetSaveString();
+            opendeno = App.CurrentDeno = GetSaveString();
             int results = DATABASE.SaveTempDataString(App.CurrentDeno);
 
             try

@@ -95,8 +95,8 @@ namespace CashCalC_Plus
             // later visits read it back as the saved value.
             if (string.IsNullOrEmpty(countryName))
             {  //Set to Malaysia by default
-                cPicker.SelectedItem = "Malaysia";
-                int result = DATABASE.SaveCountryname("Malaysia");
+                cPicker.SelectedItem = "MALAYSIA";
+                int result = DATABASE.SaveCountryname("MALAYSIA");
             }
             else
             {

@@ -36,11 +36,21 @@ namespace CashCalC_Plus.Tests
             using (var run = new HostRun().Seed(row))
             {
                 // With the tally on, the system balance is [11] and the counts move up by one.
-                var screens = run.Run("type 11 5000", "type 12 3", "type 12 5", "type 12 6");
+                var screens = run.Run("type 11 5000", "type 12 3", "type 12 5", "type 12 6",
+                    "tap 10", "back", "type 12 7", "tap 10", "back");
                 Assert.Contains("System Balance: [11] [0]", screens[0]);
                 Assert.Contains("You have ₹2,000.00 Less in the denominations", screens[2]);
                 Assert.Contains("You have Perfectly tally the cash! Great Job", screens[3]);
                 Assert.Contains("You have ₹1,000.00 more in the denominations", screens[4]);
+                // Back from another page, the counts are as they were left, in the normal layout.
+                Assert.Contains("System Balance: [11] [5000]", screens[7]);
+                Assert.Contains("You have ₹2,000.00 more in the denominations", screens[7]);
+                Assert.DoesNotContain("(Delete)", screens[7]);
+                Assert.Contains("1000 X [12] [7]", screens[9]);
+                // So after a restart.
+                string restarted = run.Run("type 13 1")[1];
+                Assert.Contains("1000 X [12] [7]", restarted);
+                Assert.Contains("System Balance: [11]", restarted);
             }
         }
 
@@ -77,14 +87,18 @@ namespace CashCalC_Plus.Tests
             using (var run = new HostRun().Seed(HostRun.Row(),
                 HostRun.Tally("1", "Counter two at the main branch", "3|0|0|0|0|0|0:0|0|0|30", 3030)))
             {
-                var screens = run.Run("drawer", "tap 1", "tap 23", "answer cancel", "tap 23", "answer accept");
+                var screens = run.Run("drawer", "tap 1", "type 12 1", "tap 10", "back", "tap 23", "answer cancel", "tap 23", "answer accept");
                 Assert.Contains("[1] Counter two at the mai ... | 3030 Tap to open Saved on ", screens[1]);
                 Assert.Contains("Counter two at the mai ...:", screens[2]);
                 Assert.Contains("1000 X [11] [3] = ₹3,000.00", screens[2]);
                 Assert.Contains("1 X [21] [30] = ₹30.00", screens[2]);
                 Assert.Contains("[23] (Delete)", screens[2]);
-                Assert.Contains("1000 X [11] [3]", screens[4]);
-                Assert.Contains("Total Currency: ₹0.00", screens[6]);
+                // The opened tally keeps its edits, heading and Delete across pages.
+                Assert.Contains("Counter two at the mai ...:", screens[5]);
+                Assert.Contains("500 X [12] [1]", screens[5]);
+                Assert.Contains("[23] (Delete)", screens[5]);
+                Assert.Contains("1000 X [11] [3]", screens[7]);
+                Assert.Contains("Total Currency: ₹0.00", screens[9]);
                 Assert.Equal(0, run.Tallies());
             }
         }

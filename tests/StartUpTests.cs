@@ -50,6 +50,7 @@ namespace CashCalC_Plus.Tests
                 Assert.Contains("I agree with the terms and conditions", screens[1]);
                 Assert.Contains("By tapping \"I agree\" you accept these terms.", screens[1]);
                 Assert.Contains("open: http://www.appmaker.example/terms-privacy.html", screens[2]);
+                Assert.Contains("<MALAYSIA>", screens[3]);
                 Assert.Contains("<UK>", screens[4]);
                 Assert.Contains("(Save and proceed)", screens[5]);
                 Assert.Contains("== CashCalc+ ==", screens[7]);
