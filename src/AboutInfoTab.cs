@@ -82,9 +82,9 @@ namespace CashCalC_Plus
 
             this.BackgroundImage = "bg_menu";
 
-            // Wait() blocks the UI thread until the check ends, so the database reads below see
-            // the checked values; while it runs the page is still being built, so the "Checking"
-            // line never shows on screen.
+            // Wait() only covers building the AppValidation, which starts the check in the
+            // background and returns, so the database reads below show what the last finished
+            // check stored; the "Checking" line is replaced below and never shows on screen.
             if (device_AboutInfoTab.IsConnected())
             {
                 label_Info_AboutInfoTab.Text += "\r\nChecking Version Info...";

@@ -162,10 +162,10 @@ namespace CashCalC_Plus
                 {
 
                     _httpClient.DefaultRequestHeaders.Accept.Clear();
-                    // The password is appended to the path without URL encoding, so characters
-                    // such as '/', '?' or '#' change the request path.
+                    // The password is escaped, so characters such as '/', '?' or '#' stay in the
+                    // path segment.
                     HttpResponseMessage response = await _httpClient.GetAsync(ServerServiceURL1 + "/api/Encrypt/" +
-                    password);
+                    Uri.EscapeDataString(password));
 
 
 

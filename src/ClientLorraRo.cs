@@ -190,8 +190,8 @@ namespace CashCalC_Plus
                 using (var client = new HttpClient())
                 {
                     client.DefaultRequestHeaders.Accept.Clear();
-                    // The str value is concatenated into the query without escaping.
-                    HttpResponseMessage rs = await client.GetAsync(ServerServiceURL1 + "get-encryptstring?str=" + data + "&pass=2753659847");
+                    // The str value is escaped, so spaces, '+' and '&' reach the server as typed.
+                    HttpResponseMessage rs = await client.GetAsync(ServerServiceURL1 + "get-encryptstring?str=" + Uri.EscapeDataString(data) + "&pass=2753659847");
                     if (rs.IsSuccessStatusCode)
                     {
                         string responseData = await rs.Content.ReadAsStringAsync();

@@ -12,12 +12,13 @@ namespace CashCalC_Plus
     {
         public DeviceInformation()
         {
-            // Each new instance adds another handler to the shared static plugin event, and
-            // nothing removes it.
+            // The handler is static and removed before it is added, so the shared static plugin
+            // event holds it once and keeps no instance alive.
+            CrossConnectivity.Current.ConnectivityChanged -= Current_ConnectivityChanged;
             CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
         }
 
-        private void Current_ConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+        private static void Current_ConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
         {
         }
 

@@ -12,6 +12,8 @@ namespace CashCalC_Plus
     {
         LorraRoAdsManager ads;
         private List<string> currencylist;
+        // Counts the lookups started, so only the latest one's result is shown.
+        int lookups;
         public ExchangeRate(string CountryName = "", long Amt = 0)
         {
             currencylist = new List<string>();
@@ -146,10 +148,11 @@ namespace CashCalC_Plus
 
             };
 
-            // Each keystroke starts a separate background lookup; results land on the main thread
-            // in whatever order the calls finish.
+            // Each keystroke starts a separate background lookup; a result whose lookup is no
+            // longer the latest is dropped on the main thread.
             sourcecur.TextChanged += (sender, e) =>
             {
+                int lookup = ++lookups;
                 // StartNew with an async lambda returns once the first await is reached, so
                 // nothing here waits for or observes the lookup.
                 Task.Factory.StartNew(async () =>
@@ -182,6 +185,7 @@ namespace CashCalC_Plus
                         var _TargetDetails = GetCurrencyDetails(currencylist[bottomPicker.SelectedIndex]);
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            if (lookup != lookups) return;
                             // An empty amount is replaced with "1", which raises TextChanged again
                             // and runs a second lookup for the rate of one unit.
                             if (sourcecur.Text == "")
@@ -194,10 +198,10 @@ namespace CashCalC_Plus
                                 // further lookup unless the text is unchanged.
                                 sourcecur.Text = Convert.ToDouble(sourcecur.Text).ToString();
                             }
-                            // A rate below 0.01 is treated as no usable rate, so the amount is not
-                            // shown; the amount text is already normalised above before this
-                            // return.
-                            if (Convert.ToDouble(rate) < 0.01)
+                            // A failure marker left after the retry, or a rate below 0.01, is
+                            // treated as no usable rate, so the amount is not shown; the amount
+                            // text is already normalised above before this return.
+                            if (!double.TryParse(rate, out double usable) || usable < 0.01)
                             {
                                 result.Text = "Missing Symbol, Please Wait And Try Later";
                                 result.TextColor = Color.Red;
@@ -288,12 +292,13 @@ namespace CashCalC_Plus
                     ClientLorraRo pclient = new ClientLorraRo();
                     List<string> currencies = await pclient.GetExchangeRateCurrencyList();
                     // The client signals failure with "No Connection" or "DB_ERROR" as the first item; the list is
-                    // fetched once more after switching server, and the second result is used
-                    // whatever it holds.
+                    // fetched once more after switching server, and a second failure leaves the
+                    // pickers empty.
                     if (currencies[0] == "No Connection" || currencies[0] == "DB_ERROR")
                     {
                         pclient.switchServer();
                         currencies = await pclient.GetExchangeRateCurrencyList();
+                        if (currencies[0] == "No Connection" || currencies[0] == "DB_ERROR") return;
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {

@@ -126,18 +126,18 @@ namespace CashCalC_Plus
             {
                
                 l.Text = Title;
-                // Substring(0, 12) throws when pimage is shorter than 12 characters or null; the
-                // catch below then skips the remaining updates for this ad.
-                if (pimage.Substring(0, 12) != "ic_launcher_")
+                // A null pimage throws; the catch below then skips the remaining updates for this
+                // ad. An absolute address is kept as it is.
+                if (!pimage.StartsWith("ic_launcher_") && !Uri.IsWellFormedUriString(pimage, UriKind.Absolute))
                 {
                     pimage = "icon_ads_web" + pimage;
                 }
-                // Uri construction throws on null or relative strings, which also aborts the rest
-                // of the update.
-                img.Source = ImageSource.FromUri(new Uri(pimage));
-                imgothers.Source = ImageSource.FromUri(new Uri(oimage));
+                // An absolute address gives a web image and any other name an app image, so no
+                // image aborts the rest of the update.
+                img.Source = pimage;
+                imgothers.Source = oimage;
                 promo.Text = AdPromo;
-                adproviderLogo.Source = ImageSource.FromUri(new Uri(ProviderLogoURL));
+                adproviderLogo.Source = ProviderLogoURL;
                 Random rnd = new Random();
                 var fromX = AdFrame.RotateXTo(rnd.Next(-4, 4), 1000);
                 var fromY = AdFrame.RotateYTo(rnd.Next(-4, 4), 1000);

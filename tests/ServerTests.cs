@@ -43,13 +43,23 @@ namespace CashCalC_Plus.Tests
         {
             using (var run = Run(HostRun.Row("INDIA")))
             {
-                var screens = run.Run("network on", "type 11 3", "tap 3", "wait 3", "pick 3 USD", "wait 2", "back", "network off", "tap 3");
+                var screens = run.Run("network on", "type 12 3", "tap 3", "wait 3", "pick 3 USD", "wait 2", "back", "network off", "tap 3");
                 Assert.Contains("[1] <INR:₹ : India>", screens[4]);
                 Assert.Contains("[3] <INR:₹ : India>", screens[4]);
                 Assert.Contains("₹ 3000", screens[4]);
                 Assert.Contains("[3] <USD:$ : United States>", screens[6]);
                 Assert.Contains("$ 36.04", screens[6]);
                 Assert.Contains("!! ALERT: You're offline", screens[9]);
+            }
+            // The servers go away once the list has come: a lookup shows no rate and nothing fails.
+            using (var down = new ServerFixture())
+            using (var run = new HostRun { Server = down.Address }.Seed(HostRun.Row("INDIA")))
+            {
+                _ = System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(8)).ContinueWith(_ => down.Server.Stop());
+                var screens = run.Run("network on", "tap 3", "wait 3", "wait 8", "type 2 7", "wait 2");
+                Assert.Contains("[1] <INR:₹ : India>", screens[3]);
+                Assert.Contains("Missing Symbol, Please Wait And Try Later", screens[6]);
+                Assert.DoesNotContain("error: ", string.Concat(screens));
             }
         }
 
@@ -127,6 +137,7 @@ namespace CashCalC_Plus.Tests
                 int clicks = server.Server.Clicks.Count;
                 var screens = run.Run("tap 1", "tap 1", "wait 1", "tap 4", "wait 1");
                 Assert.Contains("[4] [5] ", screens[3]);
+                Assert.Contains("image: http://www.bluefield-labs.example/", screens[3]);
                 Assert.Contains("open: http://www.bluefield-labs.example/", screens[4]);
                 Assert.Equal(clicks + 1, server.Server.Clicks.Count);
                 Assert.StartsWith("AD", server.Server.Clicks.Last()[0]);
