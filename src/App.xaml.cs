@@ -36,7 +36,7 @@ namespace CashCalC_Plus
         public static string ContentPageSavedList = "Saved Tallies",
                              ContentPageSavedListButtonText = "Open Today's Total",
                              CurrentDenoHeading = "Total Cash Balance",
-                             EmptySavedList = "Your saved tallies, newest first",
+                             EmptySavedList = "No tallies saved yet",
                              Saved_On = "Saved on ",
                              lClickToOpen = "Tap to open",
                              ItemSourceTitle = "Title",

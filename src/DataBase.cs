@@ -1368,7 +1368,7 @@ namespace CashCalC_Plus
                 if (Enumerable.Count(results) == 0)
                 {
                     int count = db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000|500|200|100|50|20|10", CoinsDeno = "10|5|2|1", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
-					if (count != 0)
+					if (count == 0)
 					{
                         n = null;
                         c = null;

@@ -64,6 +64,8 @@ namespace CashCalC_Plus
                 int[] coiDeno;
 
                 // An empty box is saved as null and not as an empty array.
+                try
+                {
                 if (noteBox.Children.Count > 0)
                 {
                     noteDeno = new int[noteBox.Children.Count];
@@ -96,6 +98,9 @@ namespace CashCalC_Plus
                 {
                     coiDeno = null;
                 }
+                }
+                catch (FormatException) { return; }
+                catch (OverflowException) { return; }
 
                 // The same save runs on every pass. The return value is not checked before the
                 // page moves on.

@@ -85,7 +85,7 @@ namespace CashCalC_Plus
                     Text = "Clear",
                     Icon = "delete.png",
                     Order = ToolbarItemOrder.Secondary,
-                    Command = new Command(ShareDenominations)
+                    Command = new Command(ConfirmDeleteAll)
                 });
 
                 ToolbarItems.Add(new ToolbarItem
@@ -117,7 +117,7 @@ namespace CashCalC_Plus
                     Text = "Settings",
                     Icon = "settings.png",
                     Order = ToolbarItemOrder.Secondary,
-                    Command = new Command(ConfirmDeleteAll)
+                    Command = new Command(OpenSettings)
                 });
 
                 ToolbarItems.Add(new ToolbarItem
@@ -125,7 +125,10 @@ namespace CashCalC_Plus
                     Text = "Prilavia.com",
                     Icon = "settings.png",
                     Order = ToolbarItemOrder.Secondary,
-                    Command = new Command(OpenSettings)
+                    Command = new Command(() =>
+                    {
+                        Device.OpenUri(new System.Uri("http://Prilavia.com"));
+                    })
                 });
 
                 ToolbarItems.Add(new ToolbarItem
@@ -180,6 +183,14 @@ namespace CashCalC_Plus
                     {
                         Task task = Navigation.PushAsync(new About());
                     })
+                });
+
+                ToolbarItems.Add(new ToolbarItem
+                {
+                    Text = "Share",
+                    Icon = "share.png",
+                    Order = ToolbarItemOrder.Secondary,
+                    Command = new Command(ShareDenominations)
                 });
                 //YOU CAN SET BACK GROUND IMAGE HERE USING A PROPERTY BACKGROUND IMAGE
                 BackgroundImage = "background.png";
@@ -402,7 +413,7 @@ namespace CashCalC_Plus
                         catch { }
                     }
                     else
-                        App.SystemBalance = 1;
+                        App.SystemBalance = 0;
                     calculate(sender, args);
                 };
 
@@ -897,6 +908,7 @@ namespace CashCalC_Plus
                 long TempFinal = 0;
                 
                 //CALCULATION FOR NOTES
+                if (notes != null)
                 for (i = 0; i < notes.Count(); i++)
                 {
                     int num;

@@ -146,13 +146,13 @@ namespace CashCalC_Plus
                             });
                         }
                     }
-                    else if (l != null)
+                    if (l != null && (denListModel == null || denListModel.Length == 0))
                     {
-                        // An empty list text is shown only when the query returns null; a non-null
-                        // empty array leaves the label unchanged.
+                        // The query gives an empty array when nothing is saved; the list heading
+                        // is shown when tallies are listed.
                         l.Text = App.EmptySavedList;
                     }
-                    else
+                    else if (l != null)
                     {
                         l.Text = App.ContentPageSavedList;
                     }

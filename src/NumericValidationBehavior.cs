@@ -38,11 +38,10 @@ namespace CashCalC_Plus
             // Empty or whitespace-only text is left untouched, so clearing the field is allowed.
             if (!string.IsNullOrWhiteSpace(args.NewTextValue))
             {
-                // Only the last character is dropped, which assumes a single typed character; a
-                // pasted string with a non-digit earlier keeps it. Setting Text raises TextChanged
-                // again, and the check runs once more on the shortened value.
+                // Every non-digit is dropped, so a pasted string keeps all its digits. Setting Text
+                // raises TextChanged again, and the check then finds only digits.
                 bool ip = args.NewTextValue.ToCharArray().All(IsDigit);
-                ((Entry)sender).Text = ip ? args.NewTextValue : args.NewTextValue.Remove(args.NewTextValue.Length - 1);
+                ((Entry)sender).Text = ip ? args.NewTextValue : new string(args.NewTextValue.Where(IsDigit).ToArray());
             }
         }
 

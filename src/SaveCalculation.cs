@@ -147,9 +147,8 @@ namespace CashCalC_Plus
             Content = safearealayout;
 
 
-            // Width is read while the constructor runs, before layout, so it is usually -1 here
-            // and the resulting width request is not 80 percent of the screen.
-            saveButton.WidthRequest = Convert.ToInt32((this.Width * 0.80));
+            // The page has no width before layout, so the screen's width is used.
+            saveButton.WidthRequest = Convert.ToInt32((Device.Info.ScaledScreenSize.Width * 0.80));
 
             BackgroundImage = "backgrounds.png";
         }

@@ -3,9 +3,9 @@ using Xunit;
 
 namespace CashCalC_Plus.Tests
 {
-    // Calculator numbers: [1]-[10] the menu (Clear, Save, Currency Exchange, Support, Settings,
-    // Prilavia.com, Terms & Conditions, LorraRo.org, Privacy policy, About), then the counts
-    // [11]-[17] notes 1000..10 and [18]-[21] coins 10..1, then Reset All and Delete.
+    // Calculator numbers: [1]-[11] the menu (Clear, Save, Currency Exchange, Support, Settings,
+    // Prilavia.com, Terms & Conditions, LorraRo.org, Privacy policy, About, Share), then the
+    // counts [12]-[18] notes 1000..10 and [19]-[22] coins 10..1, then Reset All and Delete.
     public class CalculatorTests
     {
         [Fact]
@@ -13,18 +13,26 @@ namespace CashCalC_Plus.Tests
         {
             using (var run = new HostRun().Seed(HostRun.Row("INDIA")))
             {
-                string screen = run.Run("type 11 3", "type 21 30")[2];
-                Assert.Contains("1000 X [11] [3] = ₹3,000.00", screen);
-                Assert.Contains("1 X [21] [30] = ₹30.00", screen);
-                Assert.Contains("Total Currency: ₹3,030.00", screen);
-                Assert.Contains("In words: THREE THOUSAND THIRTY ONLY", screen);
+                var screens = run.Run("type 12 3", "type 22 30", "type 13 2x5");
+                Assert.Contains("1000 X [12] [3] = ₹3,000.00", screens[2]);
+                Assert.Contains("1 X [22] [30] = ₹30.00", screens[2]);
+                Assert.Contains("Total Currency: ₹3,030.00", screens[2]);
+                Assert.Contains("In words: THREE THOUSAND THIRTY ONLY", screens[2]);
+                // A stray character is dropped and every digit kept.
+                Assert.Contains("500 X [13] [25] = ₹12,500.00", screens[3]);
             }
             using (var run = new HostRun().Seed(HostRun.Row("UK")))
             {
-                string screen = run.Run("type 12 3", "type 18 2")[2];
-                Assert.Contains("500 X [12] [3] = £1,500.00", screen);
+                string screen = run.Run("type 13 3", "type 19 2")[2];
+                Assert.Contains("500 X [13] [3] = £1,500.00", screen);
                 Assert.Contains("Total Currency: £1,520.00", screen);
                 Assert.Contains("one thousand five hundred and twenty", screen);
+            }
+            using (var run = new HostRun().Seed(HostRun.Row("PORTUGAL")))
+            {
+                var screens = run.Run("type 12 3", "tap 5", "pick 1 SCOTLAND", "back");
+                Assert.Contains("000,00 €", screens[1]);
+                Assert.Contains("1000 X [12] [3] = £3,000.00", screens[4]);
             }
         }
 
@@ -35,22 +43,22 @@ namespace CashCalC_Plus.Tests
             row.CashTally = true;
             using (var run = new HostRun().Seed(row))
             {
-                // With the tally on, the system balance is [11] and the counts move up by one.
-                var screens = run.Run("type 11 5000", "type 12 3", "type 12 5", "type 12 6",
-                    "tap 10", "back", "type 12 7", "tap 10", "back");
-                Assert.Contains("System Balance: [11] [0]", screens[0]);
+                // With the tally on, the system balance is [12] and the counts move up by one.
+                var screens = run.Run("type 12 5000", "type 13 3", "type 13 5", "type 13 6",
+                    "tap 10", "back", "type 13 7", "tap 10", "back");
+                Assert.Contains("System Balance: [12] [0]", screens[0]);
                 Assert.Contains("You have ₹2,000.00 Less in the denominations", screens[2]);
                 Assert.Contains("You have Perfectly tally the cash! Great Job", screens[3]);
                 Assert.Contains("You have ₹1,000.00 more in the denominations", screens[4]);
                 // Back from another page, the counts are as they were left, in the normal layout.
-                Assert.Contains("System Balance: [11] [5000]", screens[7]);
+                Assert.Contains("System Balance: [12] [5000]", screens[7]);
                 Assert.Contains("You have ₹2,000.00 more in the denominations", screens[7]);
                 Assert.DoesNotContain("(Delete)", screens[7]);
-                Assert.Contains("1000 X [12] [7]", screens[9]);
+                Assert.Contains("1000 X [13] [7]", screens[9]);
                 // So after a restart.
-                string restarted = run.Run("type 13 1")[1];
-                Assert.Contains("1000 X [12] [7]", restarted);
-                Assert.Contains("System Balance: [11]", restarted);
+                string restarted = run.Run("type 14 1")[1];
+                Assert.Contains("1000 X [13] [7]", restarted);
+                Assert.Contains("System Balance: [12]", restarted);
             }
         }
 
@@ -59,9 +67,9 @@ namespace CashCalC_Plus.Tests
         {
             using (var run = new HostRun().Seed(HostRun.Row()))
             {
-                string screen = run.Run("type 11 3", "type 21 30", "tap 22")[3];
-                Assert.Contains("1000 X [11] [] = ₹0.00", screen);
-                Assert.Contains("1 X [21] [] = ₹0.00", screen);
+                string screen = run.Run("type 12 3", "type 22 30", "tap 23")[3];
+                Assert.Contains("1000 X [12] [] = ₹0.00", screen);
+                Assert.Contains("1 X [22] [] = ₹0.00", screen);
                 Assert.Contains("Total Currency: ₹0.00", screen);
             }
         }
@@ -71,7 +79,7 @@ namespace CashCalC_Plus.Tests
         {
             using (var run = new HostRun().Seed(HostRun.Row()))
             {
-                var screens = run.Run("type 11 3", "tap 2", "tap 2", "answer accept",
+                var screens = run.Run("type 12 3", "tap 2", "tap 2", "answer accept",
                     "type 1 Additional values", "tap 2", "answer accept", "type 1 Till one", "tap 2", "drawer");
                 Assert.Contains("No title was entered", screens[3]);
                 Assert.Contains("Title cannot be 'Additional values'", screens[6]);
@@ -87,17 +95,17 @@ namespace CashCalC_Plus.Tests
             using (var run = new HostRun().Seed(HostRun.Row(),
                 HostRun.Tally("1", "Counter two at the main branch", "3|0|0|0|0|0|0:0|0|0|30", 3030)))
             {
-                var screens = run.Run("drawer", "tap 1", "type 12 1", "tap 10", "back", "tap 23", "answer cancel", "tap 23", "answer accept");
+                var screens = run.Run("drawer", "tap 1", "type 13 1", "tap 10", "back", "tap 24", "answer cancel", "tap 24", "answer accept");
                 Assert.Contains("[1] Counter two at the mai ... | 3030 Tap to open Saved on ", screens[1]);
                 Assert.Contains("Counter two at the mai ...:", screens[2]);
-                Assert.Contains("1000 X [11] [3] = ₹3,000.00", screens[2]);
-                Assert.Contains("1 X [21] [30] = ₹30.00", screens[2]);
-                Assert.Contains("[23] (Delete)", screens[2]);
+                Assert.Contains("1000 X [12] [3] = ₹3,000.00", screens[2]);
+                Assert.Contains("1 X [22] [30] = ₹30.00", screens[2]);
+                Assert.Contains("[24] (Delete)", screens[2]);
                 // The opened tally keeps its edits, heading and Delete across pages.
                 Assert.Contains("Counter two at the mai ...:", screens[5]);
-                Assert.Contains("500 X [12] [1]", screens[5]);
-                Assert.Contains("[23] (Delete)", screens[5]);
-                Assert.Contains("1000 X [11] [3]", screens[7]);
+                Assert.Contains("500 X [13] [1]", screens[5]);
+                Assert.Contains("[24] (Delete)", screens[5]);
+                Assert.Contains("1000 X [12] [3]", screens[7]);
                 Assert.Contains("Total Currency: ₹0.00", screens[9]);
                 Assert.Equal(0, run.Tallies());
             }
@@ -112,8 +120,8 @@ namespace CashCalC_Plus.Tests
             {
                 string screen = run.Run("drawer", "tap 3")[2];
                 Assert.Contains("Total Cash Balance:", screen);
-                Assert.Contains("1000 X [11] [5] = ₹5,000.00", screen);
-                Assert.Contains("1 X [21] [35] = ₹35.00", screen);
+                Assert.Contains("1000 X [12] [5] = ₹5,000.00", screen);
+                Assert.Contains("1 X [22] [35] = ₹35.00", screen);
                 Assert.Contains("Total Currency: ₹5,535.00", screen);
                 Assert.DoesNotContain("(Delete)", screen);
             }
@@ -128,11 +136,11 @@ namespace CashCalC_Plus.Tests
         }
 
         [Fact]
-        public void Clear_and_LorraRo_share_the_tally_and_the_download_message()
+        public void Share_and_LorraRo_share_the_tally_and_the_download_message()
         {
             using (var run = new HostRun().Seed(HostRun.Row()))
             {
-                var screens = run.Run("type 11 3", "tap 1", "tap 8");
+                var screens = run.Run("type 12 3", "tap 11", "tap 8");
                 Assert.Contains("share: Cashcalc+", screens[2]);
                 Assert.Contains("1000 X 3 = ₹3,000.00", screens[2]);
                 Assert.Contains("Total Currency: ₹3,000.00", screens[2]);
@@ -143,14 +151,14 @@ namespace CashCalC_Plus.Tests
         }
 
         [Fact]
-        public void Settings_menu_deletes_every_tally_only_after_yes()
+        public void Clear_menu_deletes_every_tally_only_after_yes()
         {
             using (var run = new HostRun().Seed(HostRun.Row(), HostRun.Tally("1", "Morning", "3|0|0|0|0|0|0:0|0|0|30", 3030)))
             {
-                var screens = run.Run("tap 5", "answer cancel");
+                var screens = run.Run("tap 1", "answer cancel");
                 Assert.Contains("!! ALERT: Confirmation", screens[1]);
                 Assert.Equal(1, run.Tallies());
-                run.Run("tap 5", "answer accept");
+                run.Run("tap 1", "answer accept");
                 Assert.Equal(0, run.Tallies());
             }
         }

@@ -11,12 +11,12 @@ namespace CashCalC_Plus.Tests
             using (var run = new HostRun().Seed(HostRun.Row("INDIA"), HostRun.Tally("1", "Morning", "3|0|0|0|0|0|0:0|0|0|30", 3030)))
             {
                 // Settings: [1] country, [2] tally switch, [3] proceed.
-                var screens = run.Run("tap 6", "pick 1 UK", "toggle 2", "tap 3", "answer cancel", "tap 3", "answer accept", "back", "type 12 1");
+                var screens = run.Run("tap 5", "pick 1 UK", "toggle 2", "tap 3", "answer cancel", "tap 3", "answer accept", "back", "type 13 1");
                 Assert.Contains("!! ALERT: Information", screens[4]);
                 Assert.Contains("== Settings ==", screens[5]);
                 Assert.Contains("== Denominations ==", screens[7]);
-                Assert.Contains("System Balance: [11]", screens[8]);
-                Assert.Contains("1000 X [12] [0] = £0.00", screens[8]);
+                Assert.Contains("System Balance: [12]", screens[8]);
+                Assert.Contains("1000 X [13] [0] = £0.00", screens[8]);
                 Assert.Contains("Total Currency: £1,000.00", screens[9]);
                 var row = run.Read(db => db.Table<AppSettings>().First());
                 Assert.Equal("UK", row.CountryName);
@@ -30,24 +30,25 @@ namespace CashCalC_Plus.Tests
             using (var run = new HostRun().Seed(HostRun.Row(), HostRun.Tally("1", "Morning", "3|0|0|0|0|0|0:0|0|0|30", 3030)))
             {
                 // Each row is [entry] (up) (down) (remove); the notes' rows start at [1], [5], [9] ...
-                var screens = run.Run("tap 6", "tap 3", "answer accept",
+                var screens = run.Run("tap 5", "tap 3", "answer accept",
                     "tap 29", "type 29 5", "tap 30", "tap 3", "tap 8", "tap 7", "tap 47");
                 Assert.Contains("[25] [5] [26]", screens[6]);
                 Assert.Contains("[29] [10] [30]", screens[6]);
                 Assert.Contains("[1] [500] [2]", screens[7]);
                 Assert.Contains("[5] [200] [6]", screens[8]);
                 Assert.Contains("[5] [100] [6]", screens[9]);
-                Assert.Contains("500 X [11] [0]", screens[10]);
-                Assert.Contains("100 X [12] [0]", screens[10]);
-                Assert.Contains("5 X [16] [0]", screens[10]);
+                Assert.Contains("500 X [12] [0]", screens[10]);
+                Assert.Contains("100 X [13] [0]", screens[10]);
+                Assert.Contains("5 X [17] [0]", screens[10]);
                 var row = run.Read(db => db.Table<AppSettings>().First());
                 Assert.Equal("500|100|200|50|20|5|10", row.NotesDeno);
                 Assert.Equal(0, run.Tallies());
             }
             using (var run = new HostRun().Seed(HostRun.Row()))
             {
-                var screens = run.Run("tap 6", "tap 3", "tap 29", "type 29", "tap 51");
-                Assert.Contains("error: ", screens[5]);
+                // A cleared row is not saved, and the page stays.
+                var screens = run.Run("tap 5", "tap 3", "tap 29", "type 29", "tap 51");
+                Assert.DoesNotContain("error: ", screens[5]);
                 Assert.Contains("== Denominations ==", screens[5]);
                 Assert.Equal("1000|500|200|100|50|20|10", run.Read(db => db.Table<AppSettings>().First()).NotesDeno);
             }

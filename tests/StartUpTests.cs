@@ -46,7 +46,7 @@ namespace CashCalC_Plus.Tests
         {
             using (var run = new HostRun())
             {
-                var screens = run.Run("tap 1", "tap 2", "tap 1", "pick 1 UK", "tap 3", "type 25 2000", "tap 47", "type 11 2");
+                var screens = run.Run("tap 1", "tap 2", "tap 1", "pick 1 UK", "tap 3", "type 25 2000", "tap 47", "type 12 2");
                 Assert.Contains("I agree with the terms and conditions", screens[1]);
                 Assert.Contains("By tapping \"I agree\" you accept these terms.", screens[1]);
                 Assert.Contains("open: http://www.appmaker.example/terms-privacy.html", screens[2]);
@@ -55,7 +55,7 @@ namespace CashCalC_Plus.Tests
                 Assert.Contains("(Save and proceed)", screens[5]);
                 Assert.Contains("== CashCalc+ ==", screens[7]);
                 Assert.Contains("2000 X", screens[7]);
-                Assert.Contains("1000 X [11] [2] = £2,000.00", screens[8]);
+                Assert.Contains("1000 X [12] [2] = £2,000.00", screens[8]);
 
                 var row = run.Read(db => db.Table<AppSettings>().First());
                 Assert.Equal("UK", row.CountryName);
