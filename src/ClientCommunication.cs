@@ -287,7 +287,6 @@ namespace CashCalC_Plus
                     _httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
                     string jsonString = JsonConvert.SerializeObject(_Data);
-                    var data = System.Text.Encoding.ASCII.GetBytes(jsonString);
 
 
 
@@ -329,7 +328,6 @@ namespace CashCalC_Plus
                     _httpClient.DefaultRequestHeaders.Accept.Clear();
                     _httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                     string jsonString = JsonConvert.SerializeObject(_data);
-                    var data = System.Text.Encoding.ASCII.GetBytes(jsonString);
 
 
 
@@ -370,7 +368,6 @@ namespace CashCalC_Plus
                     _httpClient.DefaultRequestHeaders.Accept.Clear();
                     _httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                     string jsonString = JsonConvert.SerializeObject(_data);
-                    var data = System.Text.Encoding.ASCII.GetBytes(jsonString);
 
 
 

@@ -341,7 +341,6 @@ namespace CashCalC_Plus
                     client.DefaultRequestHeaders.Accept.Clear();
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     string data = JsonConvert.SerializeObject(_data);
-                    var buffer = System.Text.Encoding.ASCII.GetBytes(data);
                     HttpResponseMessage rs = await client.PostAsync(ServerServiceURL1 + "get-ad", new StringContent(data, Encoding.UTF8, "application/json"));
                     if (rs.IsSuccessStatusCode)
                     {
@@ -378,7 +377,6 @@ namespace CashCalC_Plus
                     client.DefaultRequestHeaders.Accept.Clear();
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     string data = JsonConvert.SerializeObject(_data);
-                    var buffer = System.Text.Encoding.ASCII.GetBytes(data);
                     HttpResponseMessage rs = await client.PostAsync(ServerServiceURL1 + "post-adclick", new StringContent(data, Encoding.UTF8, "application/json"));
                     if (rs.IsSuccessStatusCode)
                     {

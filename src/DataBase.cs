@@ -695,7 +695,7 @@ namespace CashCalC_Plus
                 {
 
                     results[0].tempsave = data;
-                    Int32 updatedupdated = db.Update(results[0], typeof(AppSettings));
+                    db.Update(results[0], typeof(AppSettings));
 
                 }
 
@@ -729,7 +729,7 @@ namespace CashCalC_Plus
                 {
 
                     results[0].CashTally = enabled;
-                    Int32 updatedupdated = db.Update(results[0], typeof(AppSettings));
+                    db.Update(results[0], typeof(AppSettings));
 
                 }
 
@@ -1021,7 +1021,7 @@ namespace CashCalC_Plus
                     // The first read on a new install seeds the single settings row with default
                     // note and coin lists and the 1990 expiry sentinel. That call returns
                     // TextHolder.Text, not a stored name.
-                    int count = db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000|500|200|100|50|20|10", CoinsDeno = "10|5|2|1", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
+                    db.Insert(new AppSettings { ID = 0, IsFirstRun = true, NotesDeno = "1000|500|200|100|50|20|10", CoinsDeno = "10|5|2|1", ProductExpiryDate = new DateTime(1990, 1, 1, 0, 0, 0) });
                     return TextHolder.Text;
                 }
 
@@ -1242,7 +1242,7 @@ namespace CashCalC_Plus
                 }
                 // This removes every saved calculation record, not only ones linked to the
                 // denomination lists.
-                int DeleteCount = db.DeleteAll<Denomination>();
+                db.DeleteAll<Denomination>();
             }
 			catch
 			{
@@ -1299,7 +1299,7 @@ namespace CashCalC_Plus
                 }
                 // Clears every saved record. The table is not created first, so this only works if
                 // the table already exists.
-                int DeleteCount = db.DeleteAll<Denomination>();
+                db.DeleteAll<Denomination>();
             }
 			catch
 			{

@@ -104,7 +104,7 @@ namespace CashCalC_Plus
 
                 // The same save runs on every pass. The return value is not checked before the
                 // page moves on.
-                int retval = DATABASE.SaveDeno(noteDeno, coiDeno);
+                DATABASE.SaveDeno(noteDeno, coiDeno);
 
 
                 if (IsFirstRun)
@@ -121,7 +121,7 @@ namespace CashCalC_Plus
             int[] savedNotes, savedCoins;
             // Existing values are loaded after the Save handler is attached, but before the Save
             // button is added to the layout. This keeps Save below both lists.
-            int result = DATABASE.GetDeno(out savedNotes, out savedCoins);
+            DATABASE.GetDeno(out savedNotes, out savedCoins);
 
             if (savedNotes != null)
             {

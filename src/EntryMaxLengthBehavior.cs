@@ -48,7 +48,6 @@ namespace CashCalC_Plus
             // A MaxLength of zero (the default) rejects any non-empty text.
             if ((entry.Text != null) && (entry.Text.Length > MaxLength))
             {
-                string entryText = entry.Text;
                 // The handler is unhooked while restoring so that the assignment does not re-enter
                 // this check.
                 entry.TextChanged -= OnEntryTextChanged;

@@ -100,8 +100,8 @@ namespace CashCalC_Plus
                 // Random.Next upper bound is exclusive, so the tilt is between -4 and 3 degrees on
                 // each axis, animated over one second.
                 Random rnd = new Random();
-                var fromX = AdFrame.RotateXTo(rnd.Next(-4, 4), 1000);
-                var fromY = AdFrame.RotateYTo(rnd.Next(-4, 4), 1000);
+                AdFrame.RotateXTo(rnd.Next(-4, 4), 1000);
+                AdFrame.RotateYTo(rnd.Next(-4, 4), 1000);
 
                 AdFrame.GestureRecognizers.Add(tapGestureRecognizer);
 
@@ -139,11 +139,11 @@ namespace CashCalC_Plus
                 promo.Text = AdPromo;
                 adproviderLogo.Source = ProviderLogoURL;
                 Random rnd = new Random();
-                var fromX = AdFrame.RotateXTo(rnd.Next(-4, 4), 1000);
-                var fromY = AdFrame.RotateYTo(rnd.Next(-4, 4), 1000);
+                AdFrame.RotateXTo(rnd.Next(-4, 4), 1000);
+                AdFrame.RotateYTo(rnd.Next(-4, 4), 1000);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 
             }
@@ -222,14 +222,14 @@ namespace CashCalC_Plus
             {
                 // Zero-duration rotation flattens the card immediately; the blue border marks it
                 // as clicked until the next ad resets it to orange.
-                var fromX = AdFrame.RotateXTo(0, 0);
-                var fromY = AdFrame.RotateYTo(0, 0);
+                AdFrame.RotateXTo(0, 0);
+                AdFrame.RotateYTo(0, 0);
                 AdFrame.BorderColor = Color.Blue;
             }
             Device.OpenUri(new Uri(linkURL));
             // Click reporting runs in the background after the link opens; its result and any
             // failure are not observed.
-            Task t = Task.Factory.StartNew(async () =>
+            Task.Factory.StartNew(async () =>
             {
                 DeviceInformation device = new DeviceInformation();
                 List<String> adinfo = new List<String>();
@@ -254,7 +254,7 @@ namespace CashCalC_Plus
             {
                 // The async lambda returns before the fetch ends, so this try never sees fetch
                 // errors; they are handled inside RetrieveAdContents.
-                Task t = Task.Factory.StartNew(async () =>
+                Task.Factory.StartNew(async () =>
                 {
                     String result = await RetrieveAdContents();
                     // Visibility and contents change only on the UI thread; any result other than

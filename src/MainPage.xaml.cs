@@ -93,7 +93,7 @@ namespace CashCalC_Plus
                     Text = "Save",
                     Icon = "save.png",
                     Order = ToolbarItemOrder.Secondary,
-                    Command = new Command(() => { Task task = Navigation.PushAsync(new SaveCalculation(GetSaveString(), FinalAmount)); })
+                    Command = new Command(() => { Navigation.PushAsync(new SaveCalculation(GetSaveString(), FinalAmount)); })
                 });
 
                 ToolbarItems.Add(new ToolbarItem
@@ -159,7 +159,7 @@ namespace CashCalC_Plus
                         shareMessage.Text += "Check currency exchange rates." + Environment.NewLine + Environment.NewLine;
                         shareMessage.Text += "Download it now:" + Environment.NewLine;
                         shareMessage.Url = "https://app-download.example/?ref=" + info.GetDeviceID();
-                        bool shared = await CrossShare.Current.Share(shareMessage);
+                        await CrossShare.Current.Share(shareMessage);
                     })
                 });
 
@@ -181,7 +181,7 @@ namespace CashCalC_Plus
                     Order = ToolbarItemOrder.Secondary,
                     Command = new Command(() =>
                     {
-                        Task task = Navigation.PushAsync(new About());
+                        Navigation.PushAsync(new About());
                     })
                 });
 
@@ -246,7 +246,7 @@ namespace CashCalC_Plus
                     }
                 }
             }
-            catch (Exception e) { }
+            catch (Exception) { }
         }
 
         #endregion cash tally calculation
@@ -358,7 +358,7 @@ namespace CashCalC_Plus
                 if (string.IsNullOrEmpty(countryname))
                 {
                     countryname = "Sri Lankan";
-                    int results = DATABASE.SaveCountryname("Sri Lankan");
+                    DATABASE.SaveCountryname("Sri Lankan");
                 }
                 //CONVERT COUNTRY NAME INTO CULTURE BY USING CULTURE INFO CLASS
                 CountryDetails country_details = new CountryDetails();
@@ -368,7 +368,7 @@ namespace CashCalC_Plus
                 int[] coins = null;
 
                 //GETS THE SAVED DENOMINATIONS FROM DATABASE
-                int is_error = DATABASE.GetDeno(out notes, out coins);
+                DATABASE.GetDeno(out notes, out coins);
                 //SETS THE MAIN CONTENT OF THE PAGE
                 StackLayout content = new StackLayout();
                 content.VerticalOptions = LayoutOptions.StartAndExpand;
@@ -527,7 +527,7 @@ namespace CashCalC_Plus
                 }
                 else
                 {
-                    Task AwaitTask = Navigation.PushAsync(new Settings(false));
+                    Navigation.PushAsync(new Settings(false));
                 }
 
 
@@ -804,7 +804,7 @@ namespace CashCalC_Plus
             base.OnDisappearing();
             //SAVING THE DATA WHILE APP IS DISAPPEARING
             opendeno = App.CurrentDeno = GetSaveString();
-            int results = DATABASE.SaveTempDataString(App.CurrentDeno);
+            DATABASE.SaveTempDataString(App.CurrentDeno);
 
             try
             {
@@ -1088,7 +1088,7 @@ namespace CashCalC_Plus
                 }
 
                 //CREATE A TABLE
-                CreateTableResult results = conn.CreateTable<AppSettings>(CreateFlags.None);
+                conn.CreateTable<AppSettings>(CreateFlags.None);
 
                 //CHECKING RECORDS IN DATABASE
                 List<AppSettings> opts = conn.Query<AppSettings>("SELECT * FROM ApplicationSettings");
@@ -1118,7 +1118,7 @@ namespace CashCalC_Plus
                     return 3;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 n = null;
                 c = null;
@@ -1157,7 +1157,7 @@ namespace CashCalC_Plus
         [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
         private void InitializeComponent()
         {
-            MainPage contentPage = global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(MainPage));
+            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(MainPage));
         }
 
         #region Toolbar Menu Items
@@ -1202,13 +1202,13 @@ namespace CashCalC_Plus
              CrossShare.Current.Share(shareMessage);
         }
         private  void OpenSaveCalculation() {
-           Task task=  Navigation.PushAsync(new SaveCalculation(GetSaveString(), FinalAmount));
+           Navigation.PushAsync(new SaveCalculation(GetSaveString(), FinalAmount));
         }
         private  void OpenExchangeRate() {
            DeviceInformation info = new DeviceInformation();
             if (!info.IsConnected())
             {
-                Task task1 = DisplayAlert(
+                DisplayAlert(
                 "You're offline",
                 "We're sorry, this application do not work without Internet connection (VPN\n" +
                 "Please confirm that your device is connected to internet, and then try again.",
@@ -1216,7 +1216,7 @@ namespace CashCalC_Plus
 
             return;
             }
-            Task task2 = Navigation.PushAsync(new ExchangeRate(DATABASE.GetCountryName().ToUpper(), FinalAmount));
+            Navigation.PushAsync(new ExchangeRate(DATABASE.GetCountryName().ToUpper(), FinalAmount));
         }
 
         private  void OpenCommunique() {
@@ -1225,7 +1225,7 @@ namespace CashCalC_Plus
             DeviceInformation info = new DeviceInformation();
             if (!info.IsConnected())
             {
-                Task t = DisplayAlert(
+                DisplayAlert(
                 "You're offline",
                 "We're sorry, this application do not work without Internet connection (VPN\n" +
                 "Please confirm that your device is connected to internet, and then try again.",
@@ -1233,7 +1233,7 @@ namespace CashCalC_Plus
 
                 return;
             }
-            Task task3=Navigation.PushAsync(new Communique());
+            Navigation.PushAsync(new Communique());
         }
         private async void ConfirmDeleteAll()
         {
@@ -1243,14 +1243,14 @@ namespace CashCalC_Plus
                 "Do you wish to proceed", "YES", "NO");
             if (isResult)
             {
-                int results = DATABASE.DeleteAllDenomiations();
+                DATABASE.DeleteAllDenomiations();
             }
         }
         private  void OpenSettings() {
-            Task task = Navigation.PushAsync(new Settings(false));
+            Navigation.PushAsync(new Settings(false));
         }
         private  void OpenAbout() {
-            Task task = Navigation.PushAsync(new About());
+            Navigation.PushAsync(new About());
         }
 
         private void ResetAll_Clicked(object sender, EventArgs args)
@@ -1268,7 +1268,7 @@ namespace CashCalC_Plus
                 {
                     if (App.opennedID == "")
                     {
-                        bool rresult = await DisplayAlert("Failure", "You have not opened your saved denominations\nClick Open Record and try to delete\nIf you want to clear denominations please click Reset" + App.opennedTitle, "OK", "");
+                        await DisplayAlert("Failure", "You have not opened your saved denominations\nClick Open Record and try to delete\nIf you want to clear denominations please click Reset" + App.opennedTitle, "OK", "");
                     }
                     else
                     {

@@ -329,7 +329,7 @@ namespace CashCalC_Plus
 
             // Only the two out arrays are used, as templates for the number of denominations in
             // each section.
-            int results = DATABASE.GetDeno(out DenominationCountArr, out DenominationCountArr2);
+            DATABASE.GetDeno(out DenominationCountArr, out DenominationCountArr2);
 
             // get new and open deno lists
             savelistVerflowFlag = false;

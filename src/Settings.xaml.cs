@@ -96,7 +96,7 @@ namespace CashCalC_Plus
             if (string.IsNullOrEmpty(countryName))
             {  //Set to Malaysia by default
                 cPicker.SelectedItem = "MALAYSIA";
-                int result = DATABASE.SaveCountryname("MALAYSIA");
+                DATABASE.SaveCountryname("MALAYSIA");
             }
             else
             {
@@ -112,7 +112,7 @@ namespace CashCalC_Plus
                 // An index of -1 means no selection, and nothing is saved then.
                 if (cPicker.SelectedIndex != -1)
                 {
-                    int result2 = DATABASE.SaveCountryname(cPicker.Items[cPicker.SelectedIndex]);
+                    DATABASE.SaveCountryname(cPicker.Items[cPicker.SelectedIndex]);
                 }
             };
 
@@ -142,7 +142,7 @@ namespace CashCalC_Plus
             Onswitch.Toggled += (object sender, ToggledEventArgs e) =>
            {
                // Each toggle writes the new value straight away; there is no separate save step.
-               int result = DATABASE.UpdateCashTally(e.Value);
+               DATABASE.UpdateCashTally(e.Value);
            };
 
             var LabelOnswitch = new Label
