@@ -244,7 +244,7 @@ namespace CashCalC_Plus
 
                 // The row removes itself using its own position. This relies on the labels
                 // matching the current order.
-                msl.Children.RemoveAt((Convert.ToInt32(sr.Text) -1));
+                msl.Children.RemoveAt(Convert.ToInt32(sr.Text) - 1);
 
                
 

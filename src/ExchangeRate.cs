@@ -25,7 +25,7 @@ namespace CashCalC_Plus
             };
             var topLabel = new Label
             {
-                Margin = (Thickness)10,
+                Margin = 10,
                 HorizontalTextAlignment = TextAlignment.Center,
                 FontSize = 14,
                 HorizontalOptions = LayoutOptions.StartAndExpand,
@@ -44,7 +44,7 @@ namespace CashCalC_Plus
             };
             var bottomLabel = new Label
             {
-                Margin = (Thickness)10,
+                Margin = 10,
                 HorizontalTextAlignment = TextAlignment.Center,
                 FontSize = 14,
                 HorizontalOptions = LayoutOptions.StartAndExpand,
@@ -90,10 +90,10 @@ namespace CashCalC_Plus
             var sourcecur = new Entry
             {
                 Keyboard = Keyboard.Numeric,
-                Margin = (Thickness)10,
+                Margin = 10,
                 WidthRequest = 80,
 
-                FontSize = (Device.GetNamedSize(NamedSize.Small, typeof(Entry))),
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry)),
 
             };
             sourcecur.Behaviors.Add(new NumericValidationBehavior());
@@ -218,7 +218,7 @@ namespace CashCalC_Plus
                             // The amount times the rate is rounded to 2 places, for example 150 ×
                             // 0.0121 = 1.815 shown as 1.82 under the default banker's rounding of
                             // Math.Round, or 1.81 given the binary value of 1.815.
-                            result.Text += " " + (Math.Round(Convert.ToDouble(sourcecur.Text) * Convert.ToDouble(rate), 2)).ToString();
+                            result.Text += " " + Math.Round(Convert.ToDouble(sourcecur.Text) * Convert.ToDouble(rate), 2).ToString();
                             result.TextColor = Color.Blue;
                         });
                     }
@@ -373,7 +373,7 @@ namespace CashCalC_Plus
                 DDLStructure c = _temp[i];
                 // Regions are sorted by currency code, so for a code shared by many regions the
                 // match is the first region in that sorted order.
-                if (c.ISOCurrencySymbol == currencyISOcode.ToString())
+                if (c.ISOCurrencySymbol == currencyISOcode)
                 {
                     return c.ISOCurrencySymbol + ":" + c.CurrencySymbol+ " : " + c.EnglishName;
                 }
@@ -390,7 +390,7 @@ namespace CashCalC_Plus
             for (int i = 0; i < _temp.Count; i++)
             {
                  c = _temp[i];
-                if (c.ISOCurrencySymbol == currencyISOcode.ToString())
+                if (c.ISOCurrencySymbol == currencyISOcode)
                 {
                     return c;
                 }
@@ -403,7 +403,7 @@ namespace CashCalC_Plus
         /// </summary>
         public List<DDLStructure> GetCountries()
         {
-            var cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures); ;
+            var cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
             // RegionInfo is built from the culture name, since many specific cultures carry the
             // custom LCID 4096, from which no RegionInfo can be made.
             return cultures.Select(x => new RegionInfo(x.Name)).Select(x =>
@@ -452,9 +452,9 @@ namespace CashCalC_Plus
                 VerticalOptions = LayoutOptions.Center,
                 WidthRequest = 100,
                 BackgroundColor = Color.LightYellow,
-                FontSize = (Device.GetNamedSize(NamedSize.Small, typeof(Entry)))
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Entry))
             };
-            Count.Margin = (Thickness)10;
+            Count.Margin = 10;
             Count.Behaviors.Add(new NumericValidationBehavior());
             // Counts allow up to 10 characters.
             Count.Behaviors.Add(new EntryMaxLengthBehavior { MaxLength = 10 });
@@ -463,7 +463,7 @@ namespace CashCalC_Plus
             Amt = new Label
             {
                 Text = "₹",
-                FontSize = (Device.GetNamedSize(NamedSize.Small, typeof(Label))),
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.Center
             };

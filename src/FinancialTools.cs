@@ -25,13 +25,13 @@ namespace CashCalC_Plus
             num = (long)Math.Floor((double)num / 1000);
 
             thousands = (int)(num % 100);
-            num = (long)Math.Floor((double)(num / 100));
+            num = num / 100;
 
             lakhs = (int)(num % 100);
-            num = (long)Math.Floor((double)(num / 100));
+            num = num / 100;
 
             crores = (int)(num % 100);
-            num = (long)Math.Floor((double)(num / 100));
+            num = num / 100;
 
             last_2_digits_from_left_side = (int)(num % 100);
 
@@ -116,7 +116,7 @@ namespace CashCalC_Plus
             }
 
             //Hundreds
-            num = (long)Math.Floor((double)(paisa / 100));
+            num = paisa / 100;
             // The last group is split into a hundreds digit, spoken with HUNDRED, and the last two
             // digits. For 456 this gives "FOUR HUNDRED FIFTY SIX".
             paisa %= 100;

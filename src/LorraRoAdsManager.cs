@@ -178,7 +178,7 @@ namespace CashCalC_Plus
                 {
                     // Empty fields keep the value from the previous ad, so one reply can mix with
                     // the last.
-                    if (!(string.IsNullOrEmpty(gettem[1]))) linkURL = gettem[1];
+                    if (!string.IsNullOrEmpty(gettem[1])) linkURL = gettem[1];
                     if (!string.IsNullOrEmpty(gettem[2])) pimage = gettem[2];
                     if (!string.IsNullOrEmpty(gettem[3])) oimage = gettem[3];
                     if (!string.IsNullOrEmpty(gettem[4])) Title = gettem[4];

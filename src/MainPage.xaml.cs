@@ -302,7 +302,7 @@ namespace CashCalC_Plus
                 if (opendeno.IndexOf(":") != -1)
                 {
                     notes_temp = opendeno.Substring(0, opendeno.IndexOf(":"));
-                    coins_temp = opendeno.Substring((opendeno.IndexOf(":") + 1));
+                    coins_temp = opendeno.Substring(opendeno.IndexOf(":") + 1);
                 }
                 else
                 {
@@ -739,7 +739,7 @@ namespace CashCalC_Plus
                 {
                     if (DATABASE.IsGoogleAdsEnabled())
                     {
-                        if ((DateTime.Now - (DATABASE.GoogleAdsStartFrom()).ToLocalTime()).TotalHours > 24)
+                        if ((DateTime.Now - DATABASE.GoogleAdsStartFrom().ToLocalTime()).TotalHours > 24)
                         {
                             AdBanner mads = new AdBanner();
                             mads.Size = AdBanner.Sizes.Standardbanner;

@@ -148,7 +148,7 @@ namespace CashCalC_Plus
 
 
             // The page has no width before layout, so the screen's width is used.
-            saveButton.WidthRequest = Convert.ToInt32((Device.Info.ScaledScreenSize.Width * 0.80));
+            saveButton.WidthRequest = Convert.ToInt32(Device.Info.ScaledScreenSize.Width * 0.80);
 
             BackgroundImage = "backgrounds.png";
         }
