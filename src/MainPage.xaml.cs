@@ -834,7 +834,7 @@ namespace CashCalC_Plus
                 int i = 0;
                 if (App.IsOpened)
                 {
-                    if (App.opennedTitle != "Total Cash Balance")
+                    if (App.opennedTitle != App.CurrentDenoHeading)
                         delRecord.IsVisible = true;
 
                     systemBalLayout.IsVisible = true;

@@ -1,4 +1,5 @@
 using System;
+using Globals;
 using Xamarin.Forms;
 
 namespace CashCalC_Plus
@@ -70,7 +71,7 @@ namespace CashCalC_Plus
                     await DisplayAlert("Information", "Title cannot be 'Additional values', please enter another one", "Ok");
                     name.Focus();
                 }
-                else if (DATABASE.SaveCalcRecord(denoString, name.Text, TotalAmount) == 0)
+                else if (DATABASE.SaveCalcRecord(denoString, name.Text, TotalAmount) == Constants.ErrorUpdating)
                 {
                     
                     await DisplayAlert("Information", "A record could not be saved, please try again with a different title", "Ok");
