@@ -63,12 +63,12 @@ namespace CashCalC_Plus
             };
             // Only the website label is tappable; tapping it opens the site in the device's
             // browser.
-            TapGestureRecognizer tap_NamedControl_0_XF = new TapGestureRecognizer();
-            tap_NamedControl_0_XF.Tapped += (s, e) =>
+            TapGestureRecognizer tap_WebSite_AboutAppTab = new TapGestureRecognizer();
+            tap_WebSite_AboutAppTab.Tapped += (s, e) =>
             {
                 Device.OpenUri(new Uri("http://www.bluefield-labs.example"));
             };
-            label_WebSite_AboutAppTab.GestureRecognizers.Add(tap_NamedControl_0_XF);
+            label_WebSite_AboutAppTab.GestureRecognizers.Add(tap_WebSite_AboutAppTab);
 
             stack_AboutAppTab.Children.Add(image_AppIcon_AboutAppTab);
             stack_AboutAppTab.Children.Add(label_AppIcon_AboutAppTab);

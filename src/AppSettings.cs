@@ -113,12 +113,12 @@ namespace CashCalC_Plus
             }
 
             List<string> lst = new List<string>();
-            int commaIndex = 0;
+            int separatorIndex = 0;
             string denoVal;
             while (s.IndexOf("|") != -1)
             {
-                commaIndex = s.IndexOf("|");
-                denoVal = s.Substring(0, commaIndex);
+                separatorIndex = s.IndexOf("|");
+                denoVal = s.Substring(0, separatorIndex);
                 // Adjacent separators ("5||10") give empty pieces, which are skipped and not
                 // turned into zeros.
                 if (denoVal.Length > 0)
@@ -127,7 +127,7 @@ namespace CashCalC_Plus
                 }
                 // Drops the piece and its separator; the loop ends once no "|" is left in the
                 // remainder.
-                s = s.Substring(commaIndex + 1);
+                s = s.Substring(separatorIndex + 1);
             }
 
             // The text after the last "|" has its "$" removed too, so a trailing "$20" gives 20.

@@ -24,30 +24,30 @@ namespace CashCalC_Plus
 
             StackLayout noteBox = new StackLayout();
 
-            Button btnnaaddanother = new Button() { Text = "Add Another", Image = "PlusCircle.png", HorizontalOptions = LayoutOptions.StartAndExpand, BackgroundColor = Color.LightSalmon, CornerRadius = 15, FontSize = 20 };
+            Button btnNoteAddAnother = new Button() { Text = "Add Another", Image = "PlusCircle.png", HorizontalOptions = LayoutOptions.StartAndExpand, BackgroundColor = Color.LightSalmon, CornerRadius = 15, FontSize = 20 };
             
-            btnnaaddanother.Clicked += (sender, e) => {
+            btnNoteAddAnother.Clicked += (sender, e) => {
                 // A new row's hidden label holds its 1-based position. The up, down and remove
                 // handlers use that number as the row's index in this box.
                 noteBox.Children.Add(addRow((noteBox.Children.Count + 1).ToString()));
             };
 
             slMain.Children.Add(noteBox);
-            slMain.Children.Add(btnnaaddanother);
+            slMain.Children.Add(btnNoteAddAnother);
 
             Label lblCoins = new Label() { Text = "Coins", FontSize = 18, FontAttributes = FontAttributes.Bold };
             slMain.Children.Add(lblCoins);
 
             StackLayout coinBox = new StackLayout();
 
-            Button btncnaaddanother = new Button() { Text = "Add Another", Image = "PlusCircle.png", HorizontalOptions = LayoutOptions.StartAndExpand, BackgroundColor = Color.LightSalmon,CornerRadius=20 , FontSize = 20 };
+            Button btnCoinAddAnother = new Button() { Text = "Add Another", Image = "PlusCircle.png", HorizontalOptions = LayoutOptions.StartAndExpand, BackgroundColor = Color.LightSalmon,CornerRadius=20 , FontSize = 20 };
 
-            btncnaaddanother.Clicked += (sender, e) => {
+            btnCoinAddAnother.Clicked += (sender, e) => {
                 coinBox.Children.Add(addRow((coinBox.Children.Count + 1).ToString()));
             };
 
             slMain.Children.Add(coinBox);
-            slMain.Children.Add(btncnaaddanother);
+            slMain.Children.Add(btnCoinAddAnother);
 
             Button btncommit = new Button() { Text = "Save", Image = "save.png", HorizontalOptions = LayoutOptions.Center, BackgroundColor = Color.LightSalmon, CornerRadius = 15, FontSize = 20 };
 
@@ -61,7 +61,7 @@ namespace CashCalC_Plus
             btncommit.Clicked += async (sender, e) =>
             {
                 int[] noteDeno;
-                int[] coiDeno;
+                int[] coinDeno;
 
                 // An empty box is saved as null and not as an empty array.
                 try
@@ -86,17 +86,17 @@ namespace CashCalC_Plus
                 if (coinBox.Children.Count > 0)
                 {
 
-                    coiDeno = new int[coinBox.Children.Count];
+                    coinDeno = new int[coinBox.Children.Count];
                     for (int i = 0; i < coinBox.Children.Count; i++)
                     {
-                        coiDeno[i] = Convert.ToInt32(((Entry)((StackLayout)coinBox.Children[i]).Children[1]).Text);
+                        coinDeno[i] = Convert.ToInt32(((Entry)((StackLayout)coinBox.Children[i]).Children[1]).Text);
                     }
 
 
                 }
                 else
                 {
-                    coiDeno = null;
+                    coinDeno = null;
                 }
                 }
                 catch (FormatException) { return; }
@@ -104,7 +104,7 @@ namespace CashCalC_Plus
 
                 // The same save runs on every pass. The return value is not checked before the
                 // page moves on.
-                DATABASE.SaveDeno(noteDeno, coiDeno);
+                DATABASE.SaveDeno(noteDeno, coinDeno);
 
 
                 if (IsFirstRun)

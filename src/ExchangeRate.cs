@@ -363,14 +363,14 @@ namespace CashCalC_Plus
         /// </summary>
         public string FormatCurrencyDetails(string currencyISOcode)
         {
-            // The region list is built once on first use and cached in _temp for both lookups.
-            if (_temp == null)
+            // The region list is built once on first use and cached in _countries for both lookups.
+            if (_countries == null)
             {
-                _temp = GetCountries();
+                _countries = GetCountries();
             }
-                for (int i = 0; i < _temp.Count; i++)
+                for (int i = 0; i < _countries.Count; i++)
             {
-                DDLStructure c = _temp[i];
+                DDLStructure c = _countries[i];
                 // Regions are sorted by currency code, so for a code shared by many regions the
                 // match is the first region in that sorted order.
                 if (c.ISOCurrencySymbol == currencyISOcode)
@@ -382,14 +382,14 @@ namespace CashCalC_Plus
         }
         public DDLStructure GetCurrencyDetails(string currencyISOcode)
         {
-            if (_temp == null)
+            if (_countries == null)
             {
-                _temp = GetCountries();
+                _countries = GetCountries();
             }
                 DDLStructure c = null;
-            for (int i = 0; i < _temp.Count; i++)
+            for (int i = 0; i < _countries.Count; i++)
             {
-                 c = _temp[i];
+                 c = _countries[i];
                 if (c.ISOCurrencySymbol == currencyISOcode)
                 {
                     return c;
@@ -397,7 +397,7 @@ namespace CashCalC_Plus
             }
             return null;
         }
-        private List<DDLStructure> _temp;
+        private List<DDLStructure> _countries;
         /// <summary>
         /// One entry per specific culture, so currencies repeat once per region that uses them.
         /// </summary>

@@ -18,10 +18,10 @@ namespace CashCalC_Plus
         {
             long num = amount;
             // The last group is in the range 0..999, each other group in 0..99, for non-negative input.
-            int paisa, thousands, lakhs, crores, last_2_digits_from_left_side;
+            int belowThousand, thousands, lakhs, crores, last_2_digits_from_left_side;
             string str = "", str1 = "";
 
-            paisa = (int)(num % 1000);
+            belowThousand = (int)(num % 1000);
             num = (long)Math.Floor((double)num / 1000);
 
             thousands = (int)(num % 100);
@@ -116,26 +116,26 @@ namespace CashCalC_Plus
             }
 
             //Hundreds
-            num = paisa / 100;
+            num = belowThousand / 100;
             // The last group is split into a hundreds digit, spoken with HUNDRED, and the last two
             // digits. For 456 this gives "FOUR HUNDRED FIFTY SIX".
-            paisa %= 100;
+            belowThousand %= 100;
             str1 = GetWords((int)num);
             if (num > 0)
                 str += str1 + " HUNDRED ";
 
-            str1 = GetWords(paisa);
+            str1 = GetWords(belowThousand);
             if (str1 != "")
                 str += str1;
             else
             {
                 // Composite values from 21 to 99 are split into tens and units.
-                if (paisa > 9)
+                if (belowThousand > 9)
                 {
-                    num = paisa % 10;
-                    paisa = paisa - (int)num;
+                    num = belowThousand % 10;
+                    belowThousand = belowThousand - (int)num;
 
-                    str = str + GetWords(paisa)
+                    str = str + GetWords(belowThousand)
                         + " " + GetWords((int)num);
                 }
             }

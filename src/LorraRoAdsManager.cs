@@ -24,7 +24,7 @@ namespace CashCalC_Plus
         {
             try
             {
-                l = new Label
+                titleLabel = new Label
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     FontAttributes = FontAttributes.Bold,
@@ -75,7 +75,7 @@ namespace CashCalC_Plus
                 {
                     Height = 5
                 });
-                AdGrid.Children.Add(l, 0, 0);
+                AdGrid.Children.Add(titleLabel, 0, 0);
                 AdGrid.RowDefinitions.Add(new RowDefinition()
                 {
                     Height = new GridLength((int)App.dh*0.60, GridUnitType.Absolute)
@@ -87,7 +87,7 @@ namespace CashCalC_Plus
                 TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
                 tapGestureRecognizer.Tapped += OnTapGestureRecognizerTapped;
                 img.GestureRecognizers.Add(tapGestureRecognizer);
-                l.GestureRecognizers.Add(tapGestureRecognizer);
+                titleLabel.GestureRecognizers.Add(tapGestureRecognizer);
                 AdFrame = new Frame
                 {
                     BackgroundColor = Color.White,
@@ -125,7 +125,7 @@ namespace CashCalC_Plus
             try
             {
                
-                l.Text = Title;
+                titleLabel.Text = Title;
                 // A null pimage throws; the catch below then skips the remaining updates for this
                 // ad. An absolute address is kept as it is.
                 if (!pimage.StartsWith("ic_launcher_") && !Uri.IsWellFormedUriString(pimage, UriKind.Absolute))
@@ -158,37 +158,37 @@ namespace CashCalC_Plus
             try
             {
                 DeviceInformation device = new DeviceInformation();
-                List<String> getad = new List<String>();
-                List<String> gettem = new List<string>();
+                List<String> adRequest = new List<String>();
+                List<String> adReply = new List<string>();
                 // Request order: empty first entry, device id, user country name.
-                getad.Add("");
-                getad.Add(device.GetDeviceID());
-                getad.Add(DATABASE.GetUserCountryName());
+                adRequest.Add("");
+                adRequest.Add(device.GetDeviceID());
+                adRequest.Add(DATABASE.GetUserCountryName());
 
                 ClientLorraRo client = new ClientLorraRo();
-                gettem = await client.GetAdAsync(getad);
+                adReply = await client.GetAdAsync(adRequest);
                 // A timeout gets exactly one retry on the other server; a second timeout is
                 // returned as "TIMEOUT".
-                if (gettem[0] == "TIMEOUT")
+                if (adReply[0] == "TIMEOUT")
                 {
                     client.switchServer();
-                    gettem = await client.GetAdAsync(getad);
+                    adReply = await client.GetAdAsync(adRequest);
                 }
-                if (gettem[0] == "OK")
+                if (adReply[0] == "OK")
                 {
                     // Empty fields keep the value from the previous ad, so one reply can mix with
                     // the last.
-                    if (!string.IsNullOrEmpty(gettem[1])) linkURL = gettem[1];
-                    if (!string.IsNullOrEmpty(gettem[2])) pimage = gettem[2];
-                    if (!string.IsNullOrEmpty(gettem[3])) oimage = gettem[3];
-                    if (!string.IsNullOrEmpty(gettem[4])) Title = gettem[4];
-                    if (!string.IsNullOrEmpty(gettem[5])) AdPromo = gettem[5];
-                    if (!string.IsNullOrEmpty(gettem[6])) adid = gettem[6];
-                    if (!string.IsNullOrEmpty(gettem[7])) ProviderLogoURL = gettem[7];
+                    if (!string.IsNullOrEmpty(adReply[1])) linkURL = adReply[1];
+                    if (!string.IsNullOrEmpty(adReply[2])) pimage = adReply[2];
+                    if (!string.IsNullOrEmpty(adReply[3])) oimage = adReply[3];
+                    if (!string.IsNullOrEmpty(adReply[4])) Title = adReply[4];
+                    if (!string.IsNullOrEmpty(adReply[5])) AdPromo = adReply[5];
+                    if (!string.IsNullOrEmpty(adReply[6])) adid = adReply[6];
+                    if (!string.IsNullOrEmpty(adReply[7])) ProviderLogoURL = adReply[7];
                 }
                 else
                 {
-                    return gettem[0];
+                    return adReply[0];
                 }
                 return "OK";
             }
@@ -203,7 +203,7 @@ namespace CashCalC_Plus
         String linkURL = "";
         String pimage;
         String oimage;
-        Label l;
+        Label titleLabel;
         Image img;
         Label promo;
         Image imgothers;

@@ -39,8 +39,8 @@ namespace CashCalC_Plus
         //calculating values
         long FinalAmount;
         Label TOTALAMOUNT;
-        Label TotalAmtInFigureIND;
-        Label TotalAmtInFigureINTERNATION;
+        Label TotalAmtInWordsIND;
+        Label TotalAmtInWordsINTERNATIONAL;
 
         //displaying ads
         LorraRoAdsManager ads;
@@ -610,22 +610,22 @@ namespace CashCalC_Plus
                     Margin = new Thickness(0, 5, 0, 20),
                     FontAttributes = FontAttributes.Bold,
                 };
-                TotalAmtInFigureIND = new Label()
+                TotalAmtInWordsIND = new Label()
                 {
 
                     FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
                     Margin = new Thickness(20, 0, 0, 20),
                 };
 
-                TotalAmtInFigureINTERNATION = new Label()
+                TotalAmtInWordsINTERNATIONAL = new Label()
                 {
 
                     FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
                     Margin = new Thickness(20, 0, 0, 20),
                 };
                 content.Children.Add(TOTALAMOUNT);
-                content.Children.Add(TotalAmtInFigureIND);
-                content.Children.Add(TotalAmtInFigureINTERNATION);
+                content.Children.Add(TotalAmtInWordsIND);
+                content.Children.Add(TotalAmtInWordsINTERNATIONAL);
 
                 tallyresult = new Label()
                 {
@@ -957,19 +957,19 @@ namespace CashCalC_Plus
                 //IF COUNTRY NAME IS INDIA THEN USE FINANCIAL TOOLS METHOD TO GET TOTAL IN RUPEE WORDS
                 if (appCulture.DisplayName.ToUpper().IndexOf("INDIA", 0) != -1)  // INDIA---
                 {
-                    TotalAmtInFigureIND.Text = "Total:" + Environment.NewLine;
-                    TotalAmtInFigureIND.Text += "In words: " + FinancialTools.GetAmountinWords(TempFinal);
-                    TotalAmtInFigureIND.IsVisible = true;
-                    TotalAmtInFigureINTERNATION.IsVisible = false;
+                    TotalAmtInWordsIND.Text = "Total:" + Environment.NewLine;
+                    TotalAmtInWordsIND.Text += "In words: " + FinancialTools.GetAmountinWords(TempFinal);
+                    TotalAmtInWordsIND.IsVisible = true;
+                    TotalAmtInWordsINTERNATIONAL.IsVisible = false;
                 }
                 else //IF COUNTRY NAME OTHER THEN USE MULTICURRENCY UTIL TO GET TOTAL CURRENCY
                 {
-                    TotalAmtInFigureINTERNATION.Text = "Total:" + Environment.NewLine;
+                    TotalAmtInWordsINTERNATIONAL.Text = "Total:" + Environment.NewLine;
                     MultiCurrency mc = new MultiCurrency(Criteria.Numbers);
-                    TotalAmtInFigureINTERNATION.Text += mc.ConvertToWord(TempFinal.ToString(), Color.Brown);
-                    TotalAmtInFigureINTERNATION.Text += "\n";
-                    TotalAmtInFigureIND.IsVisible = false;
-                    TotalAmtInFigureINTERNATION.IsVisible = true;
+                    TotalAmtInWordsINTERNATIONAL.Text += mc.ConvertToWord(TempFinal.ToString(), Color.Brown);
+                    TotalAmtInWordsINTERNATIONAL.Text += "\n";
+                    TotalAmtInWordsIND.IsVisible = false;
+                    TotalAmtInWordsINTERNATIONAL.IsVisible = true;
                 }                
                 //CASH TALLY SETTING TEXT COLORS AND VALUES
                 if (App.IsTallyEnabled)
@@ -1051,8 +1051,8 @@ namespace CashCalC_Plus
                 }
             FinalAmount = TempFinal;
             TOTALAMOUNT.Text = "Total Currency: " + String.Format(appCulture, "{0:C}", TempFinal);
-            TotalAmtInFigureIND.Text = "";
-            TotalAmtInFigureINTERNATION.Text = "";
+            TotalAmtInWordsIND.Text = "";
+            TotalAmtInWordsINTERNATIONAL.Text = "";
 
             if (App.IsTallyEnabled)
             {
@@ -1189,9 +1189,9 @@ namespace CashCalC_Plus
             }
             msg += Environment.NewLine + TOTALAMOUNT.Text + Environment.NewLine;
             if (appCulture.DisplayName.ToUpper().IndexOf("INDIA", 0) != -1)  // INDIA---
-                msg += Environment.NewLine + TotalAmtInFigureIND.Text;
+                msg += Environment.NewLine + TotalAmtInWordsIND.Text;
             else
-                msg += Environment.NewLine + TotalAmtInFigureINTERNATION.Text;
+                msg += Environment.NewLine + TotalAmtInWordsINTERNATIONAL.Text;
             }
             catch { }
             var shareMessage = new ShareMessage

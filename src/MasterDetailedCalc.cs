@@ -25,7 +25,7 @@ namespace CashCalC_Plus
             NavigationPage.SetHasNavigationBar(this, false);
             Title = "";
 
-            veggies = new ObservableCollection<SavedListModel>();
+            SavedTallies = new ObservableCollection<SavedListModel>();
 
             // set page attributes.
             MasterBehavior = MasterBehavior.Default;
@@ -60,12 +60,12 @@ namespace CashCalC_Plus
 
             // Kept outside the try so the drawer-opening handler can still test it when building
             // the master page fails.
-            Label l = null;
+            Label headingLabel = null;
 
             try
             {
                 // Create master page label.
-                l = new Label()
+                headingLabel = new Label()
                 {
                     Text = App.EmptySavedList,
                     FontSize = 15,
@@ -82,7 +82,7 @@ namespace CashCalC_Plus
                         Orientation = StackOrientation.Vertical,
                         Children =
                         {
-                            l,
+                            headingLabel,
                             indicator,
                             SavedList,
                             buttonClearList
@@ -115,7 +115,7 @@ namespace CashCalC_Plus
                     indicator.IsVisible = true;
 
                     // Cleared first so repeated openings do not append duplicate rows.
-                    veggies.Clear();
+                    SavedTallies.Clear();
 
                     // get list of stored records from local database
                     Denomination[] denListModel = DATABASE.GetCalcRecordList();
@@ -136,7 +136,7 @@ namespace CashCalC_Plus
                             }
                             // The ID and full DenoList are carried along so a tap can reopen the
                             // tally without another database read.
-                            veggies.Add(new SavedListModel()
+                            SavedTallies.Add(new SavedListModel()
                             {
                                 ID = recordModel.ID,
                                 DenoList = recordModel.DenoList,
@@ -146,19 +146,19 @@ namespace CashCalC_Plus
                             });
                         }
                     }
-                    if (l != null && (denListModel == null || denListModel.Length == 0))
+                    if (headingLabel != null && (denListModel == null || denListModel.Length == 0))
                     {
                         // The query gives an empty array when nothing is saved; the list heading
                         // is shown when tallies are listed.
-                        l.Text = App.EmptySavedList;
+                        headingLabel.Text = App.EmptySavedList;
                     }
-                    else if (l != null)
+                    else if (headingLabel != null)
                     {
-                        l.Text = App.ContentPageSavedList;
+                        headingLabel.Text = App.ContentPageSavedList;
                     }
 
                     // update savelist listview item source.
-                    SavedList.ItemsSource = veggies;
+                    SavedList.ItemsSource = SavedTallies;
 
                     indicator.IsRunning = false;
                     indicator.IsVisible = false;
@@ -229,9 +229,9 @@ namespace CashCalC_Plus
         }
 
         /// <summary>
-        /// Gets or sets the veggies.
+        /// The saved tallies listed in the drawer.
         /// </summary>
-        public ObservableCollection<SavedListModel> veggies { get; set; }
+        public ObservableCollection<SavedListModel> SavedTallies { get; set; }
 
         /// <summary>
         /// Raises the appearing event.
@@ -325,14 +325,14 @@ namespace CashCalC_Plus
         {
             Int32[] DenominationCountArr;
             Int32[] DenominationCountArr2;
-            bool savelistVerflowFlag = false;
+            bool savelistOverflowFlag = false;
 
             // Only the two out arrays are used, as templates for the number of denominations in
             // each section.
             DATABASE.GetDeno(out DenominationCountArr, out DenominationCountArr2);
 
             // get new and open deno lists
-            savelistVerflowFlag = false;
+            savelistOverflowFlag = false;
             Denomination[] recordModel = null;
 
             try
@@ -383,7 +383,7 @@ namespace CashCalC_Plus
                                 // 10000 sets the flag; nothing is opened then.
                                 if (tempIntArr1[i] > 9999)
                                 {
-                                    savelistVerflowFlag = true;
+                                    savelistOverflowFlag = true;
                                     break;
                                 }
                             }
@@ -391,7 +391,7 @@ namespace CashCalC_Plus
 
                         // An overflow in the first section also skips this record's second section
                         // and all later records.
-                        if (savelistVerflowFlag == true)
+                        if (savelistOverflowFlag == true)
                         {
                             break;
                         }
@@ -406,14 +406,14 @@ namespace CashCalC_Plus
                                 // but the flag still blocks opening.
                                 if (tempIntArr2[i] > 9999)
                                 {
-                                    savelistVerflowFlag = true;
+                                    savelistOverflowFlag = true;
                                     break;
                                 }
                             }
                         }
                     }
 
-                    if (savelistVerflowFlag == false)
+                    if (savelistOverflowFlag == false)
                     {
 
                         // The totals are joined back into the stored format: '|'-separated counts,
