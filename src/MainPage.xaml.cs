@@ -923,7 +923,6 @@ namespace CashCalC_Plus
                     else
                     {
                         notes[i].Amt.Text = String.Format(appCulture, "{0:C}", 0);
-                        TempFinal += 0 * notes[i].CurrencyDeno;
                     }
                 }
                 //CALCULATION FOR COINS
@@ -944,7 +943,6 @@ namespace CashCalC_Plus
                         else
                         {
                             coins[i].Amt.Text = String.Format(appCulture, "{0:C}", 0);
-                            TempFinal += 0 * coins[i].CurrencyDeno;
                         }
 
                         i++;
@@ -1026,7 +1024,6 @@ namespace CashCalC_Plus
                     else
                     {
                         notes[i].Amt.Text = String.Format(appCulture, "{0:C}", 0);
-                        TempFinal += 0 * notes[i].CurrencyDeno;
                     }
                     i++;
                 }
@@ -1044,7 +1041,6 @@ namespace CashCalC_Plus
                     else
                     {
                         coins[i].Amt.Text = String.Format(appCulture, "{0:C}", 0);
-                        TempFinal += 0 * coins[i].CurrencyDeno;
                     }
 
                     i++;
