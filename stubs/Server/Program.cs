@@ -44,7 +44,7 @@ namespace Server
             {
                 while (listener.IsListening)
                 {
-                    try { var context = listener.GetContext(); ThreadPool.QueueUserWorkItem(_ => Answer(context)); }
+                    try { var context = listener.GetContext(); ThreadPool.QueueUserWorkItem(_ => { try { Answer(context); } catch (HttpListenerException) { } }); }
                     catch (HttpListenerException) { }
                     catch (ObjectDisposedException) { }
                 }
